@@ -5,19 +5,6 @@ using UnityEngine.UI;
 using System.IO;
 using UnityEngine;
 
-[System.Serializable]
-public class DesignDatas {
-	public string version;
-	public MyVector3 userRoomDimension;
-	public MyVector3 roomDimension;
-	public float groungElevation;
-	public List<WallDatas> wallsList;
-	public MyVector3 cameraPosition;
-	public MyVector3 cameraRotation;
-	public float cameraZoom;
-	public List<ObjectDatas> objectsList;
-}
-
 public class SaveDesign : MonoBehaviour {
 
 	public GameObject UICanvas;
