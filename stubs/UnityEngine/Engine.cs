@@ -15,13 +15,13 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Object> pendingDestroy = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static bool loadingScene;
         internal static int frame;
         internal static double now;
         static string lastError;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
-        /// <summary>Empties the scene and sets game time back to 0.</summary>
-        public static void Reset()
+        static void Reset()
         {
             objects.Clear();
             pendingDestroy.Clear();
@@ -33,6 +33,26 @@ namespace UnityEngine
             Input.keysUp.Clear();
             EventSystems.EventSystem.current = null;
         }
+
+        /// <summary>Builds a new scene as Unity loads one: Awake and OnEnable once everything is there.</summary>
+        public static void LoadScene(Action build)
+        {
+            Reset();
+            loadingScene = true;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                loadingScene = false;
+            }
+            foreach (GameObject go in objects.ToArray())
+                if (go.transform.parent == null && go.activeInHierarchy) Activate(go, true);
+        }
+
+        /// <summary>The scene's top objects, in the order they were made.</summary>
+        public static List<GameObject> Roots() => objects.FindAll(go => go.transform.parent == null);
 
         /// <summary>One frame: Start for new scripts, the event system, Update, coroutines, then destroys.</summary>
         public static void Frame()
@@ -165,7 +185,7 @@ namespace UnityEngine
 
         internal static void Report(string where, Exception e)
         {
-            string text = $"exception in {where}: {e.GetType().Name}: {e.Message}";
+            string text = $"exception in {where}: {e.GetType().Name}: {e.Message} {e.StackTrace?.Split('\n')[0].Trim()}";
             if (text != lastError) log(text);
             lastError = text;
         }

@@ -16,7 +16,7 @@ namespace UnityEngine
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
+        public override string ToString() => $"({Vector3.Text(x)}, {Vector3.Text(y)})";
     }
 
     public struct Vector3
@@ -47,7 +47,9 @@ namespace UnityEngine
 
         public float this[int i] => i == 0 ? x : i == 1 ? y : z;
 
-        public override string ToString() => $"({x:0.##}, {y:0.##}, {z:0.##})";
+        public override string ToString() => $"({Text(x)}, {Text(y)}, {Text(z)})";
+
+        internal static string Text(float f) => (Math.Round(f, 2) + 0.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public struct Quaternion
@@ -101,7 +103,7 @@ namespace UnityEngine
                 double m02 = 2.0 * (x * z + w * y), m10 = 2.0 * (x * y + w * z), m11 = 1 - 2.0 * (x * x + z * z);
                 double m12 = 2.0 * (y * z - w * x), m22 = 1 - 2.0 * (x * x + y * y);
                 double m00 = 1 - 2.0 * (y * y + z * z), m20 = 2.0 * (x * z - w * y);
-                double ex = Math.Asin(Math.Clamp(-m12, -1, 1)), ey, ez;
+                double ex = Math.Atan2(-m12, Math.Sqrt(m02 * m02 + m22 * m22)), ey, ez;
                 if (Math.Abs(m12) < 0.99999)
                 {
                     ey = Math.Atan2(m02, m22);

@@ -112,6 +112,9 @@ namespace UnityEngine
             Add(rect ? typeof(RectTransform) : typeof(Transform), false);
         }
 
+        /// <summary>In the scene, and not while a scene is being built.</summary>
+        internal bool live => inScene && !Engine.loadingScene;
+
         public Transform transform => (Transform)components[0];
         public GameObject gameObject => this;
         public bool activeSelf => active;
@@ -125,7 +128,7 @@ namespace UnityEngine
             c.go = this;
             components.Add(c);
             c.OnAdded();
-            if (awaken && inScene && activeInHierarchy) Engine.Awaken(c);
+            if (awaken && live && activeInHierarchy) Engine.Awaken(c);
             return c;
         }
 
@@ -136,12 +139,14 @@ namespace UnityEngine
             return null;
         }
 
+        public Component[] GetComponents() => components.ToArray();
+
         public void SetActive(bool value)
         {
             if (active == value) return;
             bool was = activeInHierarchy;
             active = value;
-            if (inScene && was != activeInHierarchy) Engine.Activate(this, !was);
+            if (live && was != activeInHierarchy) Engine.Activate(this, !was);
         }
 
         /// <summary>An active object by name, or by a path of names such as "UICanvas/Menu/SaveDesign".</summary>
@@ -203,7 +208,7 @@ namespace UnityEngine
             {
                 if (isEnabled == value) return;
                 isEnabled = value;
-                if (awoken && go.inScene && go.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
+                if (awoken && go.live && go.activeInHierarchy) Engine.Send(this, value ? "OnEnable" : "OnDisable");
             }
         }
 
@@ -302,7 +307,7 @@ namespace UnityEngine
             rotation = r;
             Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
             localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
-            if (go.inScene && was != go.activeInHierarchy) Engine.Activate(go, !was);
+            if (go.live && was != go.activeInHierarchy) Engine.Activate(go, !was);
         }
 
         internal void Attach(Transform newParent)
