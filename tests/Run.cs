@@ -28,6 +28,18 @@ public class Run
         foreach (string line in lines) designer.player.Run(line);
     }
 
+    /// <summary>A finger that rests on from (a catalogue item, say), then moves through the points and lifts.</summary>
+    public void Drag(Vector2 from, params Vector2[] path)
+    {
+        Type($"touch {from.x} {from.y} Began", $"touch {from.x} {from.y} Stationary");
+        foreach (Vector2 p in path) Type($"touch {p.x} {p.y} Moved");
+        Vector2 end = path[path.Length - 1];
+        Type($"touch {end.x} {end.y} Ended");
+    }
+
+    /// <summary>Where the camera sees a world point.</summary>
+    public static Vector2 Screen(float x, float y, float z) => Camera.main.WorldToScreenPoint(new Vector3(x, y, z));
+
     public static GameObject Find(string path) => GameObject.Find(path);
 
     public static T Get<T>(string path) where T : class => GameObject.Find(path).GetComponent<T>();

@@ -54,10 +54,9 @@ namespace UnityEngine
         /// <summary>The scene's top objects, in the order they were made.</summary>
         public static List<GameObject> Roots() => objects.FindAll(go => go.transform.parent == null);
 
-        /// <summary>One frame: Start for new scripts, the event system, Update, coroutines, then destroys.</summary>
+        /// <summary>One frame: Start for new scripts, the event system, Update, coroutines, destroys, then layout.</summary>
         public static void Frame()
         {
-            UI.GridLayoutGroup.LayoutAll();
             List<MonoBehaviour> scripts = Scripts();
             foreach (MonoBehaviour s in scripts) StartIfDue(s);
             EventSystems.EventSystem.current?.Process();
@@ -74,6 +73,7 @@ namespace UnityEngine
                 pendingDestroy.RemoveAt(0);
                 if (!o.destroyed) DestroyNow(o);
             }
+            UI.GridLayoutGroup.LayoutAll();
             frame++;
             now = frame * (double)frameTime;
         }
