@@ -54,11 +54,11 @@ public class Player
                 break;
             case "tap":
             case "hold":
-                GameObject target = Find(w[1]);
+                GameObject target = Find(w[0] == "hold" ? rest.Substring(0, rest.Length - w[w.Length - 1].Length).Trim() : rest);
                 if (target == null) return;
                 Vector2 at = ScreenPoint(target);
                 Frame(Finger(at.x, at.y, TouchPhase.Began));
-                int frames = w[0] == "hold" ? (int)Math.Round(Number(w[2]) / Engine.frameTime) : 0;
+                int frames = w[0] == "hold" ? (int)Math.Round(Number(w[w.Length - 1]) / Engine.frameTime) : 0;
                 for (int i = 0; i < frames; i++) Frame(Finger(at.x, at.y, TouchPhase.Stationary));
                 Frame(Finger(at.x, at.y, TouchPhase.Ended));
                 break;

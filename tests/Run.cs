@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -35,6 +36,21 @@ public class Run
         foreach (Vector2 p in path) Type($"touch {p.x} {p.y} Moved");
         Vector2 end = path[path.Length - 1];
         Type($"touch {end.x} {end.y} Ended");
+    }
+
+    /// <summary>Opens the catalogue, drags each item of a category to a point (x, z) of the floor in the top view, and closes it.</summary>
+    public Transform[] Place(params (int category, string item, float x, float z)[] items)
+    {
+        Transform roomObjects = Find("Room/RoomObjects").transform;
+        int before = roomObjects.childCount;
+        Type("tap UICanvas/Menu/ObjectInsert", "wait 1");
+        foreach (var (category, item, x, z) in items)
+        {
+            Type($"choose UICanvas/ObjectList {category}");
+            Drag(Player.ScreenPoint(Find("UICanvas/ObjectList/GridObjects/" + item)), new Vector2(800, 400), Screen(x, -50, z));
+        }
+        Type("tap UICanvas/ObjectList/Close");
+        return roomObjects.Cast<Transform>().Skip(before).ToArray();
     }
 
     /// <summary>Where the camera sees a world point.</summary>

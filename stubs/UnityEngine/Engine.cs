@@ -60,7 +60,10 @@ namespace UnityEngine
             List<MonoBehaviour> scripts = Scripts();
             foreach (MonoBehaviour s in scripts) StartIfDue(s);
             EventSystems.EventSystem.current?.Process();
-            foreach (MonoBehaviour s in Scripts())
+            // Newest first: an object's scripts added at run time act on a touch before the scene's.
+            List<MonoBehaviour> updates = Scripts();
+            updates.Reverse();
+            foreach (MonoBehaviour s in updates)
             {
                 StartIfDue(s);
                 if (Runs(s)) Send(s, "Update");
