@@ -34,7 +34,7 @@ public static class Scene
             {
                 GameObject handle = GameObject.CreatePrimitive(PrimitiveType.Cube);
                 handle.name = name;
-                handle.transform.localScale = new Vector3(3, 3, 3);
+                handle.transform.localScale = new Vector3(6, 6, 6);
                 handle.GetComponent<MeshRenderer>().material.color = new Color(0.082f, 0.551f, 0.738f, 1);
                 handle.SetActive(false);
                 return handle;

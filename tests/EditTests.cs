@@ -85,4 +85,136 @@ public class EditTests
         Assert.True(WallBlocks(-20, 0));
         Assert.False(WallBlocks(-20, 35));
     }
+
+    /// <summary>A finger that grabs a 3D handle and moves by (dx, dy) pixels in two steps.</summary>
+    static void Pull(Run run, GameObject handle, float dx, float dy)
+    {
+        Vector2 at = Player.ScreenPoint(handle);
+        run.Type($"touch {at.x} {at.y} Began", $"touch {at.x} {at.y} Stationary", $"touch {at.x + dx / 2} {at.y + dy / 2} Moved", $"touch {at.x + dx} {at.y + dy} Moved");
+    }
+
+    static void Lift(Run run) => run.Type("touch 640 300 Ended");
+
+    [Fact]
+    public void RotateArrowsAndButtonsTurnTheItem()
+    {
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        Transform bed = run.Place((0, "Bed_Single", -10, -14))[0];
+        run.Type("tap UICanvas/Menu/NormalView");
+        Quaternion view = Camera.main.transform.rotation;
+        Tap(run, bed);
+        run.Type("tap UICanvas/ObjectController/Rotate");
+        ObjectRotate rotate = Object.FindObjectOfType<ObjectRotate>();
+        Assert.True(rotate.RotateCW.activeSelf && rotate.RotateACW.activeSelf);
+        Assert.True(Shown("RotateCW"));
+        Object.FindObjectOfType<SaveDesign>().isSaved = true;
+
+        // 10 pixels at 10 degrees' worth of radians a pixel: 1.75 degrees.
+        Pull(run, rotate.RotateCW, 20, 0);
+        Assert.Equal(new Color(1f, 0.781f, 0f, 1f), rotate.RotateCW.GetComponent<Renderer>().sharedMaterial.color);
+        Assert.Equal(180 + 3.49f, bed.eulerAngles.y, 1);
+        Lift(run);
+        Assert.Equal(new Color(0.082f, 0.551f, 0.738f, 1f), rotate.RotateCW.GetComponent<Renderer>().sharedMaterial.color);
+        Assert.Equal(view, Camera.main.transform.rotation);
+        Assert.True(Unsaved());
+
+        run.Type("hold UICanvas/ObjectController/RotateACW 0.5");
+        Assert.Equal(180 + 3.49f - 16, bed.eulerAngles.y, 1);
+        Assert.Equal(-50f, bed.position.y, 3);
+    }
+
+    [Fact]
+    public void ResizeArrowsAndButtonsScaleTheItem()
+    {
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        Transform[] items = run.Place((0, "Bed_Single", -10, -14), (3, "Door_01", 64.5f, 0));
+        run.Type("tap UICanvas/Menu/NormalView");
+        Quaternion view = Camera.main.transform.rotation;
+        ObjectResize resize = Object.FindObjectOfType<ObjectResize>();
+        Tap(run, items[0]);
+        run.Type("tap UICanvas/ObjectController/Resize");
+        Assert.True(resize.AxisXP.activeSelf && resize.AxisYN.activeSelf && resize.AxisZP.activeSelf);
+        Assert.False(resize.AxisZN.activeSelf);
+
+        // The bed faces the camera, so pulling the far (y) arrow right by 10 pixels shrinks it by 3.49.
+        Pull(run, resize.AxisYP, 10, 0);
+        Lift(run);
+        Assert.Equal(26 - 3.49f, items[0].localScale.y, 1);
+        Pull(run, resize.AxisYP, 100, 0);
+        Lift(run);
+        Assert.Equal(1f, items[0].localScale.y);
+        Assert.Equal(view, Camera.main.transform.rotation);
+        run.Type("hold UICanvas/ObjectController/ScaleI 0.5");
+        Run.Near(new Vector3(27.6f, 2.6f, 27.6f), items[0].localScale);
+
+        Tap(run, items[0]);
+        Tap(run, items[1]);
+        run.Type("tap UICanvas/ObjectController/Resize");
+        Assert.False(resize.AxisXP.activeSelf || resize.AxisXN.activeSelf);
+        Assert.True(WallBlocks(40, 10));
+        run.Type("hold UICanvas/ObjectController/ScaleI 1");
+        Run.Near(new Vector3(20, 29.1f, 29.1f), items[1].localScale);
+        Assert.False(WallBlocks(40, 10));
+    }
+
+    [Fact]
+    public void ResetDuplicateAndDelete()
+    {
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        Transform[] items = run.Place((0, "Bed_Single", -10, -14), (3, "Door_01", 64.5f, 0));
+        run.Type("tap UICanvas/Menu/NormalView");
+        Tap(run, items[0]);
+        run.Type("tap UICanvas/ObjectController/Resize", "hold UICanvas/ObjectController/ScaleI 0.5", "tap UICanvas/ObjectController/ResetObject");
+        Run.Near(new Vector3(26, 26, 26), items[0].localScale);
+
+        run.Type("tap UICanvas/ObjectController/Duplicate", "wait 0.1");
+        Transform roomObjects = Run.Find("Room/RoomObjects").transform;
+        Transform copy = roomObjects.GetChild(2);
+        Assert.NotEqual(items[0].name, copy.name);
+        Assert.True(Object.FindObjectOfType<DownloadAssetObject>().SendObjectList().ContainsKey(copy.name));
+        Run.Near(items[0].position + new Vector3(3, 0, 3), copy.position);
+        Assert.False(copy.GetComponent<ObjectController>().thisObject);
+        Assert.False(Outlined(copy));
+
+        Tap(run, items[0]);
+        Tap(run, items[1]);
+        run.Type("tap UICanvas/ObjectController/Duplicate", "wait 0.1");
+        Transform door = roomObjects.GetChild(3);
+        Assert.Equal("tragetEastWall", Run.Find("Brush_" + door.name).transform.parent.name);
+        Assert.Equal(64.5f, door.position.x, 3);
+        Assert.False(WallBlocks(-20, 21));
+
+        run.Type("tap UICanvas/ObjectController/Delete");
+        Assert.True(Run.Get<Image>("UICanvas/DeleteObjectConform").enabled);
+        run.Type("tap UICanvas/DeleteObjectConform/No", "wait 0.1");
+        Assert.False(Run.Get<Image>("UICanvas/DeleteObjectConform").enabled);
+        Assert.Equal(4, roomObjects.childCount);
+        run.Type("tap UICanvas/ObjectController/Delete", "tap UICanvas/DeleteObjectConform/Yes", "wait 0.1");
+        Assert.Equal(3, roomObjects.childCount);
+        Assert.Null(Run.Find("Brush_" + items[1].name));
+        Assert.False(Object.FindObjectOfType<DownloadAssetObject>().SendObjectList().ContainsKey(items[1].name));
+        Assert.False(WallBlocks(-20, 21));
+        Assert.True(WallBlocks(-20, -18));
+        Assert.True(Unsaved());
+    }
+
+    [Fact]
+    public void ClearingTheRoomAsksFirst()
+    {
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        Transform[] items = run.Place((0, "Bed_Single", -10, -14), (3, "Door_01", 64.5f, 0));
+        run.Type("tap UICanvas/Menu/ClearRoomObjects");
+        Assert.NotNull(Run.Find("UICanvas/ClearRoomObjectConform"));
+        run.Type("tap UICanvas/ClearRoomObjectConform/No");
+        Assert.Null(Run.Find("UICanvas/ClearRoomObjectConform"));
+        Assert.Equal(2, Run.Find("Room/RoomObjects").transform.childCount);
+
+        Object.FindObjectOfType<SaveDesign>().isSaved = true;
+        run.Type("tap UICanvas/Menu/ClearRoomObjects", "tap UICanvas/ClearRoomObjectConform/Yes", "wait 0.1");
+        Assert.Equal(0, Run.Find("Room/RoomObjects").transform.childCount);
+        Assert.Empty(Object.FindObjectOfType<DownloadAssetObject>().SendObjectList());
+        Assert.Null(Run.Find("Brush_" + items[1].name));
+        Assert.True(WallBlocks(-20, 0));
+        Assert.True(Unsaved());
+    }
 }
