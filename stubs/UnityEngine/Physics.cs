@@ -30,9 +30,9 @@ namespace UnityEngine
         }
 
         /// <summary>The ray's parameter where it first meets this collider in its own space, or -1.</summary>
-        internal virtual float Hit(Vector3 origin, Vector3 direction)
+        internal virtual float Hit(Vector3 origin, Vector3 direction, Bounds local)
         {
-            var (near, far) = Slab(localBounds, origin, direction);
+            var (near, far) = Slab(local, origin, direction);
             return near <= far && near >= 0 ? near : -1;
         }
 
@@ -82,10 +82,10 @@ namespace UnityEngine
 
         internal override Bounds localBounds => sharedMesh == null ? default : sharedMesh.bounds;
 
-        internal override float Hit(Vector3 o, Vector3 d)
+        internal override float Hit(Vector3 o, Vector3 d, Bounds local)
         {
             if (sharedMesh == null) return -1;
-            var (near, far) = Slab(localBounds, o, d);
+            var (near, far) = Slab(local, o, d);
             if (near > far + 1e-4f || far < 0) return -1;
             float best = -1;
             Vector3[] v = sharedMesh.vertices;
@@ -115,6 +115,7 @@ namespace UnityEngine
         {
             public Collider collider;
             public Affine toLocal;
+            public Bounds local;
         }
 
         /// <summary>Every enabled collider on an active object, with its world-to-local map.</summary>
@@ -125,7 +126,7 @@ namespace UnityEngine
                 if (go.activeInHierarchy)
                     foreach (Component c in go.components)
                         if (c is Collider col && col.enabled && !col.destroyed)
-                            list.Add(new Prepared { collider = col, toLocal = go.transform.localToWorld.Inverse() });
+                            list.Add(new Prepared { collider = col, toLocal = go.transform.localToWorld.Inverse(), local = col.localBounds });
             return list;
         }
 
@@ -134,7 +135,7 @@ namespace UnityEngine
             var hits = new List<RaycastHit>();
             foreach (Prepared p in colliders)
             {
-                float t = p.collider.Hit(p.toLocal.MultiplyPoint(ray.origin), p.toLocal.MultiplyVector(ray.direction));
+                float t = p.collider.Hit(p.toLocal.MultiplyPoint(ray.origin), p.toLocal.MultiplyVector(ray.direction), p.local);
                 if (t >= 0 && !float.IsNaN(t)) hits.Add(new RaycastHit { collider = p.collider, distance = t, point = ray.origin + ray.direction * t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));

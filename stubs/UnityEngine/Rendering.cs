@@ -243,7 +243,8 @@ namespace UnityEngine
             Texture2D picture = new Texture2D(Screen.width, Screen.height);
             Camera camera = Camera.main;
             var colliders = Physics.Prepare();
-            for (int y = 0; y < Screen.height; y++)
+            System.Threading.Tasks.Parallel.For(0, Screen.height, y =>
+            {
                 for (int x = 0; x < Screen.width; x++)
                 {
                     Ray ray = camera.ScreenPointToRay(new Vector3(x + 0.5f, y + 0.5f, 0));
@@ -251,6 +252,7 @@ namespace UnityEngine
                     Renderer r = hits.Count > 0 ? hits[0].collider.GetComponent<Renderer>() : null;
                     picture.SetPixel(x, y, r != null && r.sharedMaterial != null ? r.sharedMaterial.color : Color.black);
                 }
+            });
             File.WriteAllBytes(path, picture.Encode(path.EndsWith(".png", StringComparison.OrdinalIgnoreCase)));
         }
     }
