@@ -85,6 +85,7 @@ public static class Scene
             GameObject edit = Tool("Edit", ui.EditRoom);
             edit.SetActive(false);
             GameObject expand = Tool("Expand", () => ui.ExpandHide(true));
+            expand.SetActive(false);
             GameObject hide = Tool("Hide", () => ui.ExpandHide(false));
             GameObject insert = Tool("ObjectInsert", ui.ActiveObjectList);
             GameObject paint = Tool("PaintWall", editWall.OpenEditWallOptions);
