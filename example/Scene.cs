@@ -156,14 +156,8 @@ public static class Scene
             GameObject floorDesignImage = Ui("FloorDesignImage", canvas, 50, 0, 100, 100);
             floorDesignImage.AddComponent<Image>();
 
-            GameObject exit = Panel("Exit", canvas, 640, 360, 400, 200);
-            Label("Text", exit, 0, 40, "Leave the designer?");
-            Button("Yes", exit, -80, -50, ui.Yes);
-            Button("No", exit, 80, -50, ui.No);
-            GameObject saveConformation = Panel("SaveConformation", canvas, 640, 360, 400, 200);
-            Label("Text", saveConformation, 0, 40, "Save the design before leaving?");
-            Button("ExitWithSave", saveConformation, -80, -50, ui.ExitWithSave);
-            Button("ExitWithoutSave", saveConformation, 80, -50, ui.ExitWithoutSave);
+            GameObject exit = Question("Exit", canvas, "Leave the designer?", "Yes", ui.Yes, "No", ui.No);
+            GameObject saveConformation = Question("SaveConformation", canvas, "Save the design before leaving?", "ExitWithSave", ui.ExitWithSave, "ExitWithoutSave", ui.ExitWithoutSave);
             GameObject roomDimensions = Panel("RoomDimensions", canvas, 640, 360, 400, 300);
             InputField Field(string name, float y)
             {
@@ -176,10 +170,7 @@ public static class Scene
             ui.newHeight = Field("NewHeight", -40);
             Button("Ok", roomDimensions, -80, -110, ui.Ok);
             Button("Cancel", roomDimensions, 80, -110, ui.Cancel);
-            GameObject clearConform = Panel("ClearRoomObjectConform", canvas, 640, 360, 400, 200);
-            Label("Text", clearConform, 0, 40, "Remove every object?");
-            Button("Yes", clearConform, -80, -50, download.Yes);
-            Button("No", clearConform, 80, -50, download.No);
+            GameObject clearConform = Question("ClearRoomObjectConform", canvas, "Remove every object?", "Yes", download.Yes, "No", download.No);
             GameObject exitUnity = Panel("ExitUnity", canvas, 640, 360, 400, 150);
             Text exitUnityText = Label("Text", exitUnity, 0, 20, "");
             Button("Ok", exitUnity, 0, -40, loadDesign.Exit);
@@ -263,6 +254,16 @@ public static class Scene
     {
         GameObject panel = Ui(name, parent, x, y, width, height);
         panel.AddComponent<Image>().color = new Color(0.9f, 0.9f, 0.9f, 1);
+        return panel;
+    }
+
+    /// <summary>A panel in the middle of the screen with a question and two buttons.</summary>
+    static GameObject Question(string name, GameObject parent, string text, string yes, UnityAction onYes, string no, UnityAction onNo)
+    {
+        GameObject panel = Panel(name, parent, 640, 360, 400, 200);
+        Label("Text", panel, 0, 40, text);
+        Button(yes, panel, -80, -50, onYes);
+        Button(no, panel, 80, -50, onNo);
         return panel;
     }
 

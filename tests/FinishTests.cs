@@ -82,7 +82,7 @@ public class FinishTests
         run.Type("wait 1.1");
         Assert.Contains("activity: imageCapture", run.output);
         Assert.Equal(new Color(0.8f, 0.8f, 0.8f, 1), Swatch().color);
-        Assert.Equal(8, Swatch().sprite.texture.width);
+        Assert.Equal("cameraImage", Swatch().sprite.name);
 
         DropSwatch(run, 1000, 400);
         Assert.Equal(8, Surface("eastWall").mainTexture.width);

@@ -6,7 +6,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider;
-        public Vector3 point;
         public float distance;
     }
 
@@ -136,7 +135,7 @@ namespace UnityEngine
             foreach (Prepared p in colliders)
             {
                 float t = p.collider.Hit(p.toLocal.MultiplyPoint(ray.origin), p.toLocal.MultiplyVector(ray.direction), p.local);
-                if (t >= 0 && !float.IsNaN(t)) hits.Add(new RaycastHit { collider = p.collider, distance = t, point = ray.origin + ray.direction * t });
+                if (t >= 0 && !float.IsNaN(t)) hits.Add(new RaycastHit { collider = p.collider, distance = t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
