@@ -97,4 +97,28 @@ public class CatalogueTests
         Assert.True(WallBlocks("eastWall", 0, 50));
         Assert.Equal(2, Run.Find("tragetWalls/tragetEastWall").transform.childCount);
     }
+
+    static string Hit(float x, float y, float z, float dx, float dz)
+    {
+        return Physics.Raycast(new Ray(new Vector3(x, y, z), new Vector3(dx, 0, dz)), out RaycastHit hit) ? hit.collider.name : null;
+    }
+
+    [Fact]
+    public void OpeningsLineUpWithTheirItemsOnEveryWall()
+    {
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        Transform[] items = run.Place((3, "Door_01", 20, 77), (3, "Door_01", -20, -77), (3, "Window_01", -64.5f, -10));
+        Run.Near(new Vector3(20, -50, 77), items[0].position);
+        Run.Near(new Vector3(-20, -50, -77), items[1].position);
+        Run.Near(new Vector3(-64.5f, -25, -10), items[2].position);
+        Assert.Equal(items[0].name, Hit(20, -20, 0, 0, 1));
+        Assert.Equal("northWall", Hit(-30, -20, 0, 0, 1));
+        Assert.Equal(items[1].name, Hit(-20, -20, 0, 0, -1));
+        Assert.Equal("southWall", Hit(30, -20, 0, 0, -1));
+        // The window's opening is a hole with wall all round it.
+        Assert.Equal(items[2].name, Hit(0, -7, -10, -1, 0));
+        Assert.Equal("westWall", Hit(0, -30, -10, -1, 0));
+        Assert.Equal("westWall", Hit(0, 20, -10, -1, 0));
+        Assert.Equal("westWall", Hit(0, -7, 30, -1, 0));
+    }
 }
