@@ -132,7 +132,9 @@ public class Player
                     break;
                 case Renderer r:
                     Material m = r.sharedMaterial;
-                    line.Add($"material {m?.color} texture {m?.mainTexture?.name ?? "none"} {m?.mainTextureScale} shader {m?.shader?.name}");
+                    Texture texture = m?.mainTexture;
+                    string picture = texture == null ? "none" : texture.name != "" ? texture.name : $"{texture.width}x{texture.height}";
+                    line.Add($"material {m?.color} texture {picture} {m?.mainTextureScale} shader {m?.shader?.name}");
                     if (Camera.allCameras.Any(cam => cam.GetComponent<OutlineEffect>()?.outlined.Contains(r) == true)) line.Add("outlined");
                     break;
                 case Collider col:

@@ -85,7 +85,6 @@ public static class Scene
             GameObject edit = Tool("Edit", ui.EditRoom);
             edit.SetActive(false);
             GameObject expand = Tool("Expand", () => ui.ExpandHide(true));
-            expand.SetActive(false);
             GameObject hide = Tool("Hide", () => ui.ExpandHide(false));
             GameObject insert = Tool("ObjectInsert", ui.ActiveObjectList);
             GameObject paint = Tool("PaintWall", editWall.OpenEditWallOptions);
@@ -233,6 +232,9 @@ public static class Scene
             ui.sideView = sideView;
             foreach (GameObject panel in new[] { editOptions, objectList, floorDesignList, exit, saveConformation, roomDimensions, clearConform, exitUnity })
                 panel.SetActive(false);
+            // The toolbar starts folded to its Expand button, as Hide and a capture leave it.
+            foreach (GameObject tool in new[] { hide, insert, paint, dimension, clear, normalView, topView, sideView })
+                tool.SetActive(false);
 
             // Its Start opens the design, so it comes last.
             designer.AddComponent<GetDatas>();

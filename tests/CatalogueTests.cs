@@ -14,7 +14,7 @@ public class CatalogueTests
     static Run OpenList()
     {
         Run run = Run.Start("New", "room", "12", "10", "8");
-        run.Type("tap UICanvas/Menu/ObjectInsert", "wait 1");
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/ObjectInsert", "wait 1");
         return run;
     }
 
@@ -25,7 +25,7 @@ public class CatalogueTests
         Directory.CreateDirectory(Path.Combine(data, "RoomObjectPackage"));
         File.WriteAllBytes(Path.Combine(data, "RoomObjectPackage", "Bed_Double.jpg"), new Texture2D(4, 4).EncodeToJPG());
         Run run = new Run(data, null, new[] { "New", "room", "12", "10", "8" });
-        run.Type("tap UICanvas/Menu/ObjectInsert");
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/ObjectInsert");
         Assert.Equal("Loading room objects please wait...", Run.Get<Text>("UICanvas/ShowMessage").text);
         Assert.True(Run.Get<Text>("UICanvas/ShowMessage").enabled);
         Assert.Null(Run.Find("UICanvas/ObjectList"));

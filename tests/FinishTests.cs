@@ -11,7 +11,7 @@ public class FinishTests
     static Run Open(string photo = null)
     {
         Run run = new Run(Run.NewData(), photo, new[] { "New", "room", "12", "10", "8" });
-        run.Type("tap UICanvas/Menu/PaintWall");
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/PaintWall");
         return run;
     }
 
@@ -99,7 +99,7 @@ public class FinishTests
         Directory.CreateDirectory(Path.Combine(data, "FloorDesigns"));
         File.WriteAllBytes(Path.Combine(data, "FloorDesigns", "wood_Oak.jpg"), new Texture2D(4, 4).EncodeToJPG());
         Run run = new Run(data, null, new[] { "New", "room", "12", "10", "8" });
-        run.Type("tap UICanvas/Menu/PaintWall", "tap UICanvas/EditWallOptions/FloorDesigns");
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/PaintWall", "tap UICanvas/EditWallOptions/FloorDesigns");
         Assert.Equal("Loading floor designs. please wait...", Run.Get<Text>("UICanvas/ShowMessage").text);
         Assert.Null(Run.Find("UICanvas/FloorDesignList"));
         run.Type("wait 1");

@@ -43,6 +43,7 @@ public class Run
     {
         Transform roomObjects = Find("Room/RoomObjects").transform;
         int before = roomObjects.childCount;
+        if (Find("UICanvas/Menu/Expand") != null) Type("tap UICanvas/Menu/Expand");
         Type("tap UICanvas/Menu/ObjectInsert", "wait 1");
         foreach (var (category, item, x, z) in items)
         {

@@ -99,7 +99,7 @@ public class SaveTests
         Assert.True(Object.FindObjectOfType<SaveDesign>().isSaved);
 
         Transform bed = Run.Find("Room/RoomObjects/" + items[0].name).transform;
-        clone.Type("tap UICanvas/Menu/TopView", "tap Room/RoomObjects/" + bed.name, "hold UICanvas/ObjectController/Right 0.5");
+        clone.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/TopView", "tap Room/RoomObjects/" + bed.name, "hold UICanvas/ObjectController/Right 0.5");
         Assert.False(Object.FindObjectOfType<SaveDesign>().isSaved);
         clone.Type("tap UICanvas/Menu/SaveDesign", "wait 3");
         Assert.Equal(bed.position.x, Saved(clone).objectsList.Find(o => o.objectName == bed.name).objectPosition.x, 3);
@@ -117,6 +117,7 @@ public class SaveTests
         Assert.Null(Run.Find("UICanvas/Menu/Preview"));
         Assert.Null(Run.Find("UICanvas/Menu/ScreenCapture"));
         Assert.Null(Run.Find("UICanvas/Menu/Expand"));
+        Assert.Null(Run.Find("UICanvas/Menu/ObjectInsert"));
         Assert.False(Run.Get<Image>("UICanvas/Menu/SaveDesign").enabled);
         Assert.False(Run.Get<ObjectController>("Room/RoomObjects/" + bed.name).enabled);
         preview.Type("tap Room/RoomObjects/" + bed.name);

@@ -20,7 +20,7 @@ public class ViewTests
         Assert.Equal(70f, Camera.main.fieldOfView);
         run.Type("touch 500 400 Moved 900 400 Moved", "touch 300 400 Moved 1100 400 Moved");
         Assert.Equal(20f, Camera.main.fieldOfView);
-        run.Type("touch 300 400 Ended 1100 400 Ended", "tap UICanvas/Menu/TopView", "touch 600 400 Began 800 400 Began", "touch 699 400 Moved 701 400 Moved");
+        run.Type("touch 300 400 Ended 1100 400 Ended", "tap UICanvas/Menu/Expand", "tap UICanvas/Menu/TopView", "touch 600 400 Began 800 400 Began", "touch 699 400 Moved 701 400 Moved");
         Assert.Equal(84 + 0.5f * 198 * 0.1f, Camera.main.orthographicSize, 3);
         run.Type("touch 0 400 Moved 1280 400 Moved", "touch 0 400 Ended 1280 400 Ended", "touch 639 400 Began 641 400 Began", "touch 0 400 Moved 1280 400 Moved");
         Assert.Equal(0.1f, Camera.main.orthographicSize, 5);
@@ -30,7 +30,7 @@ public class ViewTests
     public void ViewsFrameTheRoom()
     {
         Run run = Run.Start("New", "room", "12", "10", "8");
-        run.Type("tap UICanvas/Menu/TopView");
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/TopView");
         Assert.True(Camera.main.orthographic);
         Run.Near(new Vector3(0, 51, 0), Camera.main.transform.position);
         Run.Near(new Vector3(90, 0, 0), Camera.main.transform.eulerAngles);
