@@ -137,6 +137,9 @@ public class Player
                     line.Add($"material {m?.color} texture {picture} {m?.mainTextureScale} shader {m?.shader?.name}");
                     if (Camera.allCameras.Any(cam => cam.GetComponent<OutlineEffect>()?.outlined.Contains(r) == true)) line.Add("outlined");
                     break;
+                case Camera camera:
+                    line.Add(camera.orthographic ? $"orthographic size {camera.orthographicSize:0.##}" : $"fov {camera.fieldOfView:0.##}");
+                    break;
                 case Collider col:
                     line.Add(col.GetType().Name + (col.enabled ? " on" : " off"));
                     break;
