@@ -27,6 +27,9 @@ public class Player
             Vector2 last = fingers.TryGetValue(i, out Vector2 p) && touches[i].phase != TouchPhase.Began ? p : touches[i].position;
             touches[i].deltaPosition = touches[i].position - last;
             fingers[i] = touches[i].position;
+            // A finger that is down and has not moved since the last frame is Stationary.
+            if (touches[i].phase == TouchPhase.Moved || touches[i].phase == TouchPhase.Stationary)
+                touches[i].phase = touches[i].deltaPosition.magnitude > 0 ? TouchPhase.Moved : TouchPhase.Stationary;
         }
         Input.touches = touches;
         Engine.Frame();

@@ -17,7 +17,9 @@ public class EditTests
     static void Slide(Run run, Transform item, float dx)
     {
         Vector2 at = Player.ScreenPoint(item.gameObject);
-        run.Type($"touch {at.x} {at.y} Began", $"touch {at.x} {at.y} Stationary", $"touch {at.x + dx} {at.y} Moved", "wait 0.2", $"touch {at.x + dx} {at.y} Ended");
+        run.Type($"touch {at.x} {at.y} Began", $"touch {at.x} {at.y} Stationary", $"touch {at.x + dx} {at.y} Moved");
+        for (int i = 0; i < 6; i++) run.Type($"touch {at.x + dx} {at.y} Stationary");
+        run.Type($"touch {at.x + dx} {at.y} Ended");
     }
 
     [Fact]

@@ -69,7 +69,7 @@ namespace UnityEngine
                 if (Runs(s)) Send(s, "Update");
             }
             foreach (Coroutine c in coroutines.ToArray())
-                if (c.startFrame < frame && now >= c.resumeAt - 1e-6 && coroutines.Contains(c)) Step(c);
+                if (c.steppedFrame < frame && now >= c.resumeAt - 1e-6 && coroutines.Contains(c)) Step(c);
             while (pendingDestroy.Count > 0)
             {
                 Object o = pendingDestroy[0];
@@ -156,7 +156,7 @@ namespace UnityEngine
                     return;
                 }
                 c.resumeAt = now + (c.routine.Current is WaitForSeconds w ? w.seconds : 0);
-                c.startFrame = frame;
+                c.steppedFrame = frame;
             }
             catch (Exception e)
             {

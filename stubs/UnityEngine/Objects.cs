@@ -229,7 +229,7 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator routine;
         internal double resumeAt;
-        internal int startFrame = Engine.frame;
+        internal int steppedFrame = Engine.frame;
     }
 
     public class WaitForSeconds
