@@ -1,3 +1,5 @@
+// The host's part: stand-in for the Android app that embeds the designer (its activity, the phone camera,
+// the downloaded catalogue), and the start that Unity would do: the scene and the first frame.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
