@@ -11,9 +11,10 @@ public class CatalogueTests
 
     static Vector2 Item(string name) => Player.ScreenPoint(Run.Find("UICanvas/ObjectList/GridObjects/" + name));
 
-    static Run OpenList()
+    static Run OpenList(bool saved = false)
     {
         Run run = Run.Start("New", "room", "12", "10", "8");
+        if (saved) run.Save();
         run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/ObjectInsert", "wait 1");
         return run;
     }
@@ -49,7 +50,7 @@ public class CatalogueTests
     [Fact]
     public void ItemDroppedOverTheRoomIsPlacedAndOverThePanelIsNot()
     {
-        Run run = OpenList();
+        Run run = OpenList(true);
         run.Drag(Item("Bed_Single"), new Vector2(800, 400), new Vector2(600, 300));
         Transform placed = Run.Find("Room/RoomObjects").transform.GetChild(0);
         Assert.StartsWith("Object_", placed.name);

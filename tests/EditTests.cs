@@ -61,8 +61,8 @@ public class EditTests
         run.Type("tap UICanvas/Menu/NormalView");
         Quaternion view = Camera.main.transform.rotation;
         Vector3 start = items[0].position;
+        run.Save();
         Tap(run, items[0]);
-        Object.FindObjectOfType<SaveDesign>().isSaved = true;
         // 20 pixels at 15 degrees' worth of radians a pixel, along the top view's x.
         Slide(run, items[0], 20);
         Run.Near(start + new Vector3(5.24f, 0, 0), items[0].position);
@@ -104,12 +104,12 @@ public class EditTests
         Transform bed = run.Place((0, "Bed_Single", -10, -14))[0];
         run.Type("tap UICanvas/Menu/NormalView");
         Quaternion view = Camera.main.transform.rotation;
+        run.Save();
         Tap(run, bed);
         run.Type("tap UICanvas/ObjectController/Rotate");
         ObjectRotate rotate = Object.FindObjectOfType<ObjectRotate>();
         Assert.True(rotate.RotateCW.activeSelf && rotate.RotateACW.activeSelf);
         Assert.True(Shown("RotateCW"));
-        Object.FindObjectOfType<SaveDesign>().isSaved = true;
 
         // 10 pixels at 10 degrees' worth of radians a pixel: 1.75 degrees.
         Pull(run, rotate.RotateCW, 20, 0);
@@ -169,7 +169,12 @@ public class EditTests
         run.Type("tap UICanvas/ObjectController/Resize", "hold UICanvas/ObjectController/ScaleI 0.5", "tap UICanvas/ObjectController/ResetObject");
         Run.Near(new Vector3(26, 26, 26), items[0].localScale);
 
+        // A save leaves the item marked as selected, so it is let go first and taken again after.
+        Tap(run, items[0]);
+        run.Save();
+        Tap(run, items[0]);
         run.Type("tap UICanvas/ObjectController/Duplicate", "wait 0.1");
+        Assert.True(Unsaved());
         Transform roomObjects = Run.Find("Room/RoomObjects").transform;
         Transform copy = roomObjects.GetChild(2);
         Assert.NotEqual(items[0].name, copy.name);
@@ -191,6 +196,9 @@ public class EditTests
         run.Type("tap UICanvas/DeleteObjectConform/No", "wait 0.1");
         Assert.False(Run.Get<Image>("UICanvas/DeleteObjectConform").enabled);
         Assert.Equal(4, roomObjects.childCount);
+        Tap(run, items[1]);
+        run.Save();
+        Tap(run, items[1]);
         run.Type("tap UICanvas/ObjectController/Delete", "tap UICanvas/DeleteObjectConform/Yes", "wait 0.1");
         Assert.Equal(3, roomObjects.childCount);
         Assert.Null(Run.Find("Brush_" + items[1].name));
@@ -211,8 +219,8 @@ public class EditTests
         Assert.Null(Run.Find("UICanvas/ClearRoomObjectConform"));
         Assert.Equal(2, Run.Find("Room/RoomObjects").transform.childCount);
 
-        Object.FindObjectOfType<SaveDesign>().isSaved = true;
-        run.Type("tap UICanvas/Menu/ClearRoomObjects", "tap UICanvas/ClearRoomObjectConform/Yes", "wait 0.1");
+        run.Save();
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/ClearRoomObjects", "tap UICanvas/ClearRoomObjectConform/Yes", "wait 0.1");
         Assert.Equal(0, Run.Find("Room/RoomObjects").transform.childCount);
         Assert.Empty(Object.FindObjectOfType<DownloadAssetObject>().SendObjectList());
         Assert.Null(Run.Find("Brush_" + items[1].name));

@@ -30,8 +30,9 @@ public class FinishTests
     [Fact]
     public void PickedColourPaintsTheSurfaceItIsDroppedOn()
     {
-        Run run = Open();
-        run.Type("tap UICanvas/EditWallOptions/ColorPanel");
+        Run run = Run.Start("New", "room", "12", "10", "8");
+        run.Save();
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/PaintWall", "tap UICanvas/EditWallOptions/ColorPanel");
         Assert.NotNull(Run.Find("UICanvas/EditWallOptions/ColorPicker"));
         // A quarter across the palette is yellow-green, three quarters up is 0.75 bright.
         run.Type("touch 420 420 Began", "touch 420 420 Ended");
@@ -60,7 +61,10 @@ public class FinishTests
         Run run = Open();
         run.Type("tap UICanvas/EditWallOptions/ColorPanel", "touch 420 420 Began", "touch 420 420 Ended");
         DropSwatch(run, 640, 400);
-        run.Type("tap UICanvas/EditWallOptions/ColorPanel", "tap UICanvas/EditWallOptions/ColorPicker/Close", "tap UICanvas/EditWallOptions/CopyColor");
+        // Another colour in the swatch, so that only the copy brings the wall's back.
+        run.Type("tap UICanvas/EditWallOptions/ColorPanel", "touch 620 360 Began", "touch 620 360 Ended", "tap UICanvas/EditWallOptions/ColorPanel");
+        Assert.Equal(new Color(0.25f, 0, 0.5f, 1), Swatch().color);
+        run.Type("tap UICanvas/EditWallOptions/CopyColor");
         Assert.Null(Run.Find("UICanvas/EditWallOptions/ColorPicker"));
         run.Type("touch 640 400 Began", "touch 640 400 Ended", "wait 0.6");
         Assert.True(File.Exists(Path.Combine(run.data, "colorCopyTexture.jpg")));
@@ -72,7 +76,7 @@ public class FinishTests
     [Fact]
     public void CameraPhotoGoesOnTheSurfaceItIsDroppedOn()
     {
-        string photo = Path.Combine(Path.GetTempPath(), "designer-photo.jpg");
+        string photo = Path.Combine(Directory.CreateDirectory(Run.NewData()).FullName, "photo.jpg");
         Texture2D picture = new Texture2D(8, 4);
         File.WriteAllBytes(photo, picture.EncodeToJPG());
         Run run = Open(photo);
@@ -119,8 +123,8 @@ public class FinishTests
         Assert.Equal(new Color(0.62f, 0.45f, 0.25f), floor.color);
         Run.Near(new Vector2(133 / 20f, 158 / 40f), floor.mainTextureScale);
 
-        Vector2 slate = Player.ScreenPoint(grid.Find("wood_Walnut").gameObject);
-        run.Type($"touch {slate.x} {slate.y} Began", $"touch {slate.x} {slate.y} Stationary", "touch 640 400 Moved", "touch 640 400 Ended");
+        Vector2 walnut = Player.ScreenPoint(grid.Find("wood_Walnut").gameObject);
+        run.Type($"touch {walnut.x} {walnut.y} Began", $"touch {walnut.x} {walnut.y} Stationary", "touch 640 400 Moved", "touch 640 400 Ended");
         Assert.Same(floor, Surface("floor"));
         run.Type("tap UICanvas/FloorDesignList/Close");
         Assert.Null(Run.Find("UICanvas/FloorDesignList"));
@@ -136,7 +140,10 @@ public class FinishTests
         Assert.False(Camera.main.orthographic);
         run.Type("tap UICanvas/EditWallOptions/ColorPanel", "tap UICanvas/EditWallOptions/FloorDesigns", "wait 1");
         Assert.True(Object.FindObjectOfType<EditWall>().PickerGameObject.activeSelf);
-        run.Type("tap UICanvas/EditWallOptions/Ok");
+        // A floor design held over the floor outlines it while a second finger taps Ok.
+        run.Type("touch 1070 510 Began", "touch 1070 510 Stationary", "touch 640 30 Moved");
+        Assert.True(Outlined("floor"));
+        run.Type("touch 640 30 Stationary 190 190 Began", "touch 640 30 Stationary 190 190 Ended");
         Assert.Null(Run.Find("UICanvas/EditWallOptions"));
         Assert.Null(Run.Find("UICanvas/FloorDesignList"));
         Assert.False(Object.FindObjectOfType<EditWall>().PickerGameObject.activeSelf);

@@ -38,6 +38,13 @@ public class Run
         Type($"touch {end.x} {end.y} Ended");
     }
 
+    /// <summary>Saves the design through the menu, as a user does, and waits for the save to end.</summary>
+    public void Save()
+    {
+        Type("tap UICanvas/Menu/SaveDesign", "wait 3");
+        Assert.True(UnityEngine.Object.FindObjectOfType<SaveDesign>().isSaved);
+    }
+
     /// <summary>Opens the catalogue, drags each item of a category to a point (x, z) of the floor in the top view, and closes it.</summary>
     public Transform[] Place(params (int category, string item, float x, float z)[] items)
     {

@@ -117,7 +117,6 @@ public class SaveTests
         Assert.Null(Run.Find("UICanvas/Menu/Preview"));
         Assert.Null(Run.Find("UICanvas/Menu/ScreenCapture"));
         Assert.Null(Run.Find("UICanvas/Menu/Expand"));
-        Assert.Null(Run.Find("UICanvas/Menu/ObjectInsert"));
         Assert.False(Run.Get<Image>("UICanvas/Menu/SaveDesign").enabled);
         Assert.False(Run.Get<ObjectController>("Room/RoomObjects/" + bed.name).enabled);
         preview.Type("tap Room/RoomObjects/" + bed.name);

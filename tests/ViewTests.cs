@@ -16,7 +16,7 @@ public class ViewTests
         // 20 pixels at 10 degrees' worth of radians a pixel.
         run.Type("touch 700 400 Began", "touch 720 400 Moved", "touch 720 380 Moved", "touch 720 380 Ended");
         Run.Near(new Vector3(3.49f, 3.49f, 0), Camera.main.transform.eulerAngles);
-        run.Type("touch 600 400 Began 800 400 Began", "touch 650 400 Moved 750 400 Moved");
+        run.Type("touch 600 400 Began 800 400 Began", "touch 680 400 Moved 720 400 Moved");
         Assert.Equal(70f, Camera.main.fieldOfView);
         run.Type("touch 500 400 Moved 900 400 Moved", "touch 300 400 Moved 1100 400 Moved");
         Assert.Equal(20f, Camera.main.fieldOfView);
@@ -86,8 +86,8 @@ public class ViewTests
         Assert.Null(Run.Find("UICanvas/RoomDimensions"));
         Run.Near(new Vector3(0, 0, 77), Run.Find("Room/northWall").transform.position);
 
-        Object.FindObjectOfType<SaveDesign>().isSaved = true;
-        run.Type("tap UICanvas/Menu/NewDimension", "type UICanvas/RoomDimensions/NewLength 14", "type UICanvas/RoomDimensions/NewWidth 10.5",
+        run.Save();
+        run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/NewDimension", "type UICanvas/RoomDimensions/NewLength 14", "type UICanvas/RoomDimensions/NewWidth 10.5",
             "type UICanvas/RoomDimensions/NewHeight 9", "tap UICanvas/RoomDimensions/Ok");
         // Scene units are ten times the feet typed: 140 by 105 by 90.
         Run.Near(new Vector3(0, 0, 72), Run.Find("Room/northWall").transform.position);

@@ -188,7 +188,7 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public override string name { get => go.name; set => go.name = value; }
+        public override string name { get => go.name; }
 
         public T GetComponent<T>() where T : class => go.GetComponent<T>();
 

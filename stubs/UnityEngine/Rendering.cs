@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public Bounds bounds => Bounds.FromPoints(vertices);
 
-        internal Mesh Copy(string copyName) => new Mesh { name = copyName, vertices = (Vector3[])vertices.Clone(), triangles = (int[])triangles.Clone() };
-
         /// <summary>A box; each face's triangles turn so that Cross(b - a, c - a) points out.</summary>
         internal static Mesh Box(string name, Vector3 center, Vector3 size)
         {
@@ -41,19 +39,8 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh;
-        [NonSerialized] bool ownsMesh;
 
-        /// <summary>The first read gives this filter its own copy, named "NAME (Instance)".</summary>
-        public Mesh mesh
-        {
-            get
-            {
-                if (!ownsMesh && sharedMesh != null) sharedMesh = sharedMesh.Copy(sharedMesh.name + " (Instance)");
-                ownsMesh = true;
-                return sharedMesh;
-            }
-            set { sharedMesh = value; ownsMesh = true; }
-        }
+        public Mesh mesh { set => sharedMesh = value; }
     }
 
     public class Renderer : Behaviour
