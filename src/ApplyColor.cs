@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,8 +19,9 @@ public class ApplyColor : MonoBehaviour
             mat.color = Color.white;
             mat.color = color;
 
-            // Components are floats from 0 to 1, so opaque red is stored as "1,0,0,1".
-            wallColor = color[0] + "," + color[1] + "," + color[2] + "," + color[3];
+            // Components are floats from 0 to 1, so opaque red is stored as "1,0,0,1", written with a
+            // '.' in every locale.
+            wallColor = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", color[0], color[1], color[2], color[3]);
             FindObjectOfType<SaveDesign>().GetWallMaterial(wallName, "Color", wallColor);
             FindObjectOfType<SaveDesign>().isSaved = false;
         }

@@ -64,9 +64,9 @@ public class DownloadAssetObject : MonoBehaviour
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
         // Only the topmost raycast hit is checked: the method returns false when that hit is on
-        // layer 5 (the UI layer) and true otherwise, so its result is inverted from its name.
-        // Throws when nothing is hit, since results[0] does not exist on an empty list.
-        return Equals(results[0].gameObject.layer, 5) ? false : true;
+        // layer 5 (the UI layer) and true otherwise, also when nothing is hit, so its result is
+        // inverted from its name.
+        return results.Count > 0 && Equals(results[0].gameObject.layer, 5) ? false : true;
     }
 
     public void DisableDragScript(GameObject obj)
@@ -397,9 +397,9 @@ public class DownloadAssetObject : MonoBehaviour
         resetObject.transform.localScale = new Vector3(1, 1, 1);
         if (objectProperty.autoFitWithWall)
         {
-            // Reset uses 4 instead of the 3 used when an item is first placed. A collider 2 wide
-            // therefore gets an x scale of 2.
-            resetObject.transform.localScale = new Vector3(resetObject.transform.localScale.x * 4 / resetObject.GetComponent<BoxCollider>().size.x,
+            // Reset uses the same 3 as when an item is first placed. A collider 1.5 wide therefore
+            // gets an x scale of 2.
+            resetObject.transform.localScale = new Vector3(resetObject.transform.localScale.x * 3 / resetObject.GetComponent<BoxCollider>().size.x,
                 resetObject.transform.localScale.y*scaleFactor, resetObject.transform.localScale.z*scaleFactor);
             FindObjectOfType<ObjectsAutoFit>().GetWalls(resetObject);
             FindObjectOfType<CuttingMesh>().ResizeBrush(resetObject);

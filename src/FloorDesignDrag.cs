@@ -21,7 +21,7 @@ public class FloorDesignDrag : MonoBehaviour
             List<RaycastResult> results = new List<RaycastResult>();
             EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
 
-            if (results[0].gameObject.name == texture.name && touch.phase == TouchPhase.Stationary && isScroll)
+            if (results.Count > 0 && results[0].gameObject.name == texture.name && touch.phase == TouchPhase.Stationary && isScroll)
             {
                 texture.GetComponent<Image>().color = Color.gray;
 
@@ -36,7 +36,7 @@ public class FloorDesignDrag : MonoBehaviour
                 FindObjectOfType<AddFloorDesign>().Drag();
             }
 
-            if (touch.phase == TouchPhase.Ended && !isScroll)
+            if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && !isScroll)
             {
                 texture.GetComponent<Image>().color = Color.white;
                 FindObjectOfType<AddFloorDesign>().EndDrag(texture.name);

@@ -58,7 +58,7 @@ public class FloorDesignListController : MonoBehaviour
         fabricsDropdown.ClearOptions();
         fabricsDropdown.AddOptions(floorDesignsCategory);
 
-        Dict.TryGetValue(floorDesignsCategory[0], out floorDesignList);
+        if (floorDesignsCategory.Count > 0) Dict.TryGetValue(floorDesignsCategory[0], out floorDesignList);
 
         foreach (string name in floorDesignList)
         {

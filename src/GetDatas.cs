@@ -19,6 +19,9 @@ public class GetDatas : MonoBehaviour
     Vector3 roomDimension;
 
     AssetBundle bundle;
+    // The bundle reads from this stream while it is loaded, so it stays open until BundleUnload or
+    // until this is destroyed.
+    FileStream stream;
 
 
 
@@ -45,9 +48,8 @@ public class GetDatas : MonoBehaviour
 
         if (File.Exists(asset))
         {
-            FileStream stream = File.Open(asset, FileMode.Open);
+            stream = File.Open(asset, FileMode.Open);
             bundle = AssetBundle.LoadFromStream(stream);
-            stream.Close();
         }
 
         downloadAssetObject.GetAssetBundle(bundle);
@@ -60,6 +62,12 @@ public class GetDatas : MonoBehaviour
     public void BundleUnload()
     {
         bundle.Unload(false);
+        stream.Close();
+    }
+
+    private void OnDestroy()
+    {
+        stream?.Close();
     }
 
     // 안드로이드에서 값을 설정해주어야 하는 것들

@@ -37,7 +37,7 @@ public class ListController : MonoBehaviour
 
         // 리스트에 오브젝트 넣기
         string filePath = Application.persistentDataPath + "/RoomObjectPackage/";
-        Dict.TryGetValue(objectCategory[0], out objectList);
+        if (objectCategory.Count > 0) Dict.TryGetValue(objectCategory[0], out objectList);
         foreach (string name in objectList)
         {
             GameObject design = Instantiate(ObjectPrefab);
@@ -68,6 +68,8 @@ public class ListController : MonoBehaviour
             }
             for (int i = 1; i < ContentPanel.transform.childCount; i++)
             {
+                if (ContentPanel.transform.GetChild(i).GetComponent<Image>().sprite != null)
+                    Destroy(ContentPanel.transform.GetChild(i).GetComponent<Image>().sprite.texture);
                 Destroy(ContentPanel.transform.GetChild(i).gameObject);
             }
 

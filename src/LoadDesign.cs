@@ -1,4 +1,7 @@
+using System;
 using System.IO;
+using System.Globalization;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -39,7 +42,7 @@ public class LoadDesign : MonoBehaviour
         Id = id;
         if (File.Exists(path))
         {
-            BinaryFormatter bf = new BinaryFormatter();
+            BinaryFormatter bf = new BinaryFormatter { Binder = new DesignBinder() };
             FileStream file = File.Open(path, FileMode.Open);
             DesignDatas loadDesignDatas = (DesignDatas)bf.Deserialize(file);
             file.Close();
@@ -105,7 +108,7 @@ public class LoadDesign : MonoBehaviour
             {
                 mat.color = Color.white;
                 string[] col = wallMat.value.Split(char.Parse(","));
-                mat.color = new Color(float.Parse(col[0]), float.Parse(col[1]), float.Parse(col[2]), float.Parse(col[3]));
+                mat.color = new Color(float.Parse(col[0], CultureInfo.InvariantCulture), float.Parse(col[1], CultureInfo.InvariantCulture), float.Parse(col[2], CultureInfo.InvariantCulture), float.Parse(col[3], CultureInfo.InvariantCulture));
             }
             else if (wallMat.type == "Texture")
             {
@@ -135,4 +138,20 @@ public class LoadDesign : MonoBehaviour
         FindObjectOfType<CuttingMesh>().CutCube();
     }
 
+    /// <summary>
+    /// A save file may hold only the design's own types; any other type is refused before it is built.
+    /// </summary>
+    class DesignBinder : SerializationBinder
+    {
+        static readonly Type[] designTypes = { typeof(DesignDatas), typeof(WallDatas), typeof(ObjectDatas), typeof(MyVector3),
+            typeof(List<WallDatas>), typeof(List<ObjectDatas>), typeof(List<string>) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName);
+            if (Array.IndexOf(designTypes, type) < 0)
+                throw new SerializationException("Not a design type: " + typeName);
+            return type;
+        }
+    }
 }

@@ -110,6 +110,31 @@ public class ObjectController : MonoBehaviour
         noButton.GetComponent<Button>().onClick.AddListener(No);
     }
 
+    // The controls are shared by every placed object, so a destroyed one takes off the listeners
+    // that its Start put on them.
+    void OnDestroy()
+    {
+        if (moveFront == null)
+            return;
+        moveFront.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveFront);
+        moveBack.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveBack);
+        moveLeft.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveLeft);
+        moveRight.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveRight);
+        moveUp.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveUp);
+        moveDown.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(MoveDown);
+
+        rotateCW.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(RotateClockwise);
+        rotateACW.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(RotateAntiClockwise);
+        scaleI.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(ScaleIncrease);
+        scaleD.GetComponent<ButtonLongPress>().onLongPress.RemoveListener(ScaleDecrease);
+
+        resetObject.GetComponent<Button>().onClick.RemoveListener(ResetObject);
+        duplicateObject.GetComponent<Button>().onClick.RemoveListener(Duplicate);
+        delete.GetComponent<Button>().onClick.RemoveListener(DeleteObject);
+        yesButton.GetComponent<Button>().onClick.RemoveListener(Yes);
+        noButton.GetComponent<Button>().onClick.RemoveListener(No);
+    }
+
     bool IsPointerOverUIObject()
     {
         PointerEventData eventDataCurrentPosition = new PointerEventData(EventSystem.current);
@@ -227,7 +252,7 @@ public class ObjectController : MonoBehaviour
                     }
                 }
 
-                if (touch.phase == TouchPhase.Ended && isMoving)
+                if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && isMoving)
                 {
                     FindObjectOfType<CameraController>().enabled = true;
                     isMoving = false;

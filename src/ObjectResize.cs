@@ -285,7 +285,7 @@ public class ObjectResize : MonoBehaviour
             }
 
             // The design is marked unsaved once per drag, on release, not on every frame.
-            if (touch.phase == TouchPhase.Ended && isResize == true)
+            if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && isResize == true)
             {
                 isResize = false;
                 FindObjectOfType<SaveDesign>().isSaved = false;

@@ -111,7 +111,7 @@ public class ObjectRotate : MonoBehaviour {
 			}
 			// Runs even when the touch has left the UI, so highlight and isRotate always reset on
 			// release.
-			if (touch.phase == TouchPhase.Ended && isRotate == true) {
+			if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && isRotate == true) {
 				RotateCW.GetComponent<MeshRenderer> ().material.color = new Color (0.082f, 0.551f, 0.738f, 1f);
 				RotateACW.GetComponent<MeshRenderer> ().material.color = new Color (0.082f, 0.551f, 0.738f, 1f);
 				// Marks the design as changed after each finished rotation.

@@ -35,7 +35,7 @@ public class ObjectsDrag : MonoBehaviour {
 			if (touch.phase == TouchPhase.Moved && !isScroll) {
 				FindObjectOfType<DownloadAssetObject> ().Drag ();
 			}
-			if (touch.phase == TouchPhase.Ended && !isScroll) {
+			if ((touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) && !isScroll) {
 				roomObject.GetComponent<Image> ().color = Color.white;
 				FindObjectOfType<DownloadAssetObject> ().EndDrag ();
 				scrollRect.GetComponent<ScrollRect> ().enabled = true;

@@ -225,8 +225,8 @@ public class SaveDesign : MonoBehaviour {
 		if (!isCapture) {
 			Camera.main.transform.position = camPrePosition;
 			Camera.main.transform.eulerAngles = camPreRotation;
-			// Result is camPreFieldView if it exceeds 55, else 55 (capped at 70).
-			Camera.main.fieldOfView = Mathf.Clamp (55.0f, camPreFieldView, 70.0f);
+			// Restores the zoom from before the capture, within the 20 to 70 that zooming allows.
+			Camera.main.fieldOfView = Mathf.Clamp (camPreFieldView, 20.0f, 70.0f);
 			UploadServer();
 		}
 		StartCoroutine (Delay (0.5f));

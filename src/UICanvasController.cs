@@ -227,8 +227,11 @@ public class UICanvasController : MonoBehaviour
     }
 
     public void Ok(){
-        // These add duplicate listeners each time Ok runs. They only affect later edits, so Ok
-        // works with the values already stored.
+        // The fields' listeners are put back each time Ok runs, so they never pile up. They only
+        // affect later edits, so Ok works with the values already stored.
+        newLength.onEndEdit.RemoveAllListeners();
+        newWidth.onEndEdit.RemoveAllListeners();
+        newHeight.onEndEdit.RemoveAllListeners();
         newLength.onEndEdit.AddListener(delegate { length = float.Parse(newLength.text); });
         newWidth.onEndEdit.AddListener(delegate { width = float.Parse(newWidth.text); });
         newHeight.onEndEdit.AddListener(delegate { height = float.Parse(newHeight.text); });
@@ -524,8 +527,8 @@ public class UICanvasController : MonoBehaviour
     }
 
     /// <summary>
-    /// Clamps each axis on its own against the room limits. Each check reads the position from
-    /// before any clamping, so when several axes are out, only the last clamp set is kept.
+    /// Clamps each axis on its own against the room limits. Each clamp carries the ones before it,
+    /// so when several axes are out, all of them are clamped.
     /// </summary>
     public void LimitCameraEnvironment()
     {
@@ -533,28 +536,28 @@ public class UICanvasController : MonoBehaviour
         // x and -x clamp exactly to the limit, while y and z stay 0.1 inside it.
         if (currentCameraPosition.x >= EW_Position)
         {
-            Camera.main.transform.position = new Vector3(EW_Position, currentCameraPosition.y, currentCameraPosition.z);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(EW_Position, currentCameraPosition.y, currentCameraPosition.z);
         }
         else if (currentCameraPosition.x <= -EW_Position)
         {
-            Camera.main.transform.position = new Vector3(-EW_Position, currentCameraPosition.y, currentCameraPosition.z);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(-EW_Position, currentCameraPosition.y, currentCameraPosition.z);
         }
         // The ceiling allows one extra unit above FC_Position.
         if (currentCameraPosition.y >= FC_Position + 1)
         {
-            Camera.main.transform.position = new Vector3(currentCameraPosition.x, FC_Position + 1 - 0.1f, currentCameraPosition.z);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(currentCameraPosition.x, FC_Position + 1 - 0.1f, currentCameraPosition.z);
         }
         else if (currentCameraPosition.y <= -FC_Position)
         {
-            Camera.main.transform.position = new Vector3(currentCameraPosition.x, -FC_Position + 0.1f, currentCameraPosition.z);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(currentCameraPosition.x, -FC_Position + 0.1f, currentCameraPosition.z);
         }
         if (currentCameraPosition.z >= NS_Position)
         {
-            Camera.main.transform.position = new Vector3(currentCameraPosition.x, currentCameraPosition.y, NS_Position - 0.1f);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(currentCameraPosition.x, currentCameraPosition.y, NS_Position - 0.1f);
         }
         else if (currentCameraPosition.z <= -NS_Position)
         {
-            Camera.main.transform.position = new Vector3(currentCameraPosition.x, currentCameraPosition.y, -NS_Position + 0.1f);
+            Camera.main.transform.position = currentCameraPosition = new Vector3(currentCameraPosition.x, currentCameraPosition.y, -NS_Position + 0.1f);
         }
     }
 }

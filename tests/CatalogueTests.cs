@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -45,6 +46,26 @@ public class CatalogueTests
 
         run.Type("tap UICanvas/ObjectList/Close");
         Assert.Null(Run.Find("UICanvas/ObjectList"));
+    }
+
+    [Fact]
+    public void ListsOpenEmptyBeforeTheCatalogueIsDownloaded()
+    {
+        // The host as it starts the designer, but before the catalogue is in DATA.
+        var output = new List<string>();
+        Application.persistentDataPath = Run.NewData();
+        Directory.CreateDirectory(Application.persistentDataPath);
+        new HostActivity(new[] { "New", "room", "12", "10", "8" }) { print = output.Add };
+        Engine.log = output.Add;
+        Scene.Build();
+        Player player = new Player(output.Add);
+        player.Frame();
+        foreach (string line in new[] { "tap UICanvas/Menu/Expand", "tap UICanvas/Menu/ObjectInsert", "wait 1" }) player.Run(line);
+        Assert.Empty(Items());
+        Assert.Empty(Run.Get<Dropdown>("UICanvas/ObjectList").options);
+        foreach (string line in new[] { "tap UICanvas/ObjectList/Close", "tap UICanvas/Menu/PaintWall", "tap UICanvas/EditWallOptions/FloorDesigns", "wait 1" }) player.Run(line);
+        Assert.Empty(Run.Get<Dropdown>("UICanvas/FloorDesignList").options);
+        Assert.DoesNotContain(output, line => line.StartsWith("exception"));
     }
 
     [Fact]
@@ -97,6 +118,11 @@ public class CatalogueTests
         run.Type("wait 0.1");
         Assert.True(WallBlocks("eastWall", 0, 50));
         Assert.Equal(2, Run.Find("tragetWalls/tragetEastWall").transform.childCount);
+
+        // Let go just outside the west wall, over nothing, a door still goes onto the wall.
+        run.Drag(Item("Door_01"), new Vector2(800, 400), Run.Screen(-67.5f, 0, 0));
+        Assert.Equal(3, Run.Find("Room/RoomObjects").transform.childCount);
+        Assert.Equal(-64.5f, Run.Find("Room/RoomObjects").transform.GetChild(2).position.x, 3);
     }
 
     static string Hit(float x, float y, float z, float dx, float dz)

@@ -206,6 +206,12 @@ public class EditTests
         Assert.False(WallBlocks(-20, 21));
         Assert.True(WallBlocks(-20, -18));
         Assert.True(Unsaved());
+
+        // The deleted door leaves the controls to the items after it.
+        Vector3 at = door.position;
+        Tap(run, door);
+        run.Type("hold UICanvas/ObjectController/Front 0.2");
+        Assert.NotEqual(at, door.position);
     }
 
     [Fact]

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -31,6 +32,8 @@ public class FinishTests
     public void PickedColourPaintsTheSurfaceItIsDroppedOn()
     {
         Run run = Run.Start("New", "room", "12", "10", "8");
+        // A phone whose locale writes decimals with a comma still saves the colour with a '.'.
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         run.Save();
         run.Type("tap UICanvas/Menu/Expand", "tap UICanvas/Menu/PaintWall", "tap UICanvas/EditWallOptions/ColorPanel");
         Assert.NotNull(Run.Find("UICanvas/EditWallOptions/ColorPicker"));
@@ -126,6 +129,11 @@ public class FinishTests
         Vector2 walnut = Player.ScreenPoint(grid.Find("wood_Walnut").gameObject);
         run.Type($"touch {walnut.x} {walnut.y} Began", $"touch {walnut.x} {walnut.y} Stationary", "touch 640 400 Moved", "touch 640 400 Ended");
         Assert.Same(floor, Surface("floor"));
+        // Let go where neither the panel nor the room is, the design is put back all the same.
+        run.Type($"touch {walnut.x} {walnut.y} Began", $"touch {walnut.x} {walnut.y} Stationary", "touch 120 650 Moved", "touch 120 650 Ended");
+        Assert.Equal(Color.white, grid.Find("wood_Walnut").GetComponent<Image>().color);
+        Assert.True(Run.Get<ScrollRect>("UICanvas/FloorDesignList").enabled);
+        Assert.Equal("wood_Oak", floor.mainTexture.name);
         run.Type("tap UICanvas/FloorDesignList/Close");
         Assert.Null(Run.Find("UICanvas/FloorDesignList"));
     }

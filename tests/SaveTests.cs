@@ -1,4 +1,5 @@
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
@@ -123,6 +124,15 @@ public class SaveTests
         Assert.False(Run.Get<Image>("UICanvas/ObjectController/Front").enabled);
     }
 
+    [System.Serializable]
+    class Foreign
+    {
+        public static bool built;
+
+        [OnDeserialized]
+        void Built(StreamingContext context) => built = true;
+    }
+
     [Fact]
     public void NewerOrMissingDesignFilesAreRefused()
     {
@@ -134,6 +144,10 @@ public class SaveTests
 
         new Run(run.data, null, new[] { "Clone", "room" });
         Assert.Equal("To edit/view this design, you need to update the app!", Run.Get<Text>("UICanvas/ExitUnity/Text").text);
+        // A save file that holds something other than a design is not read into objects.
+        using (FileStream file = File.Create(Path.Combine(run.data, "room", "room.save"))) new BinaryFormatter().Serialize(file, new Foreign());
+        new Run(run.data, null, new[] { "Clone", "room" });
+        Assert.False(Foreign.built);
         Run missing = new Run(run.data, null, new[] { "Preview", "other" });
         Assert.Equal("Unable to load the design file. Try later.", Run.Get<Text>("UICanvas/ExitUnity/Text").text);
         missing.Type("tap UICanvas/ExitUnity/Ok");

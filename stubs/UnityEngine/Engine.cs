@@ -21,9 +21,10 @@ namespace UnityEngine
         static string lastError;
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
+        /// <summary>The last scene's objects are destroyed, OnDestroy first, as Unity does when it loads another.</summary>
         static void Reset()
         {
-            objects.Clear();
+            foreach (GameObject go in Roots()) DestroyTree(go);
             pendingDestroy.Clear();
             coroutines.Clear();
             frame = 0;
@@ -140,6 +141,8 @@ namespace UnityEngine
         static void DestroyTree(GameObject go)
         {
             objects.Remove(go);
+            foreach (Component c in go.components)
+                if (c.awoken) Send(c, "OnDestroy");
             go.destroyed = true;
             foreach (Component c in go.components) c.destroyed = true;
             coroutines.RemoveAll(r => r.owner.go == go);

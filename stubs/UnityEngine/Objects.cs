@@ -14,6 +14,11 @@ namespace UnityEngine
 
     public enum PrimitiveType { Cube }
 
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     public class Object
     {
         internal bool destroyed;
@@ -186,8 +191,9 @@ namespace UnityEngine
         internal GameObject go;
         internal bool awoken, started;
 
-        public GameObject gameObject => go;
-        public Transform transform => go.transform;
+        /// <summary>Throws once the component is destroyed, as Unity does.</summary>
+        public GameObject gameObject => destroyed ? throw new MissingReferenceException(GetType().Name + " was destroyed and then used") : go;
+        public Transform transform => gameObject.transform;
         public override string name { get => go.name; }
 
         public T GetComponent<T>() where T : class => go.GetComponent<T>();

@@ -52,10 +52,13 @@ namespace UnityEngine
     {
         internal static bool loading;
         readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        Stream stream;
 
-        public static AssetBundle LoadFromStream(Stream stream)
+        /// <summary>As in Unity, the bundle reads its assets from the stream later, so the stream must stay open.</summary>
+        public static AssetBundle LoadFromStream(Stream stream) => new AssetBundle { stream = stream };
+
+        void Read()
         {
-            AssetBundle bundle = new AssetBundle();
             loading = true;
             try
             {
@@ -70,21 +73,25 @@ namespace UnityEngine
                         model.AddComponent<MeshFilter>().sharedMesh = Mesh.Box(w[1], new Vector3(0, 0, F(4) / 2), new Vector3(F(2), F(3), F(4)));
                         model.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard")) { name = w[1], color = new Color(0.6f, 0.45f, 0.3f) };
                         model.transform.rotation = Quaternion.Euler(-90, 0, 0);
-                        bundle.assets[w[1]] = model;
+                        assets[w[1]] = model;
                     }
                     else if (w[0] == "Material")
-                        bundle.assets[w[1]] = new Material(Shader.Find("Standard")) { name = w[1], color = new Color(F(2), F(3), F(4)), mainTexture = new Texture { name = w[1] } };
+                        assets[w[1]] = new Material(Shader.Find("Standard")) { name = w[1], color = new Color(F(2), F(3), F(4)), mainTexture = new Texture { name = w[1] } };
                 }
+                stream = null;
             }
             finally
             {
                 loading = false;
             }
-            return bundle;
         }
 
         /// <summary>The same asset each time; null for a name the bundle lacks.</summary>
-        public T LoadAsset<T>(string name) where T : Object => assets.TryGetValue(name, out Object asset) ? asset as T : null;
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            if (stream != null) Read();
+            return assets.TryGetValue(name, out Object asset) ? asset as T : null;
+        }
 
         public void Unload(bool unloadAllLoadedObjects) => assets.Clear();
     }
