@@ -49,7 +49,7 @@ public class EditWall : MonoBehaviour
         eventDataCurrentPosition.position = new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y);
         List<RaycastResult> results = new List<RaycastResult>();
         EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
-        return !(results[layerCount].gameObject.layer == 5);
+        return results.Count > layerCount && !(results[layerCount].gameObject.layer == 5);
     }
 
     void Update()

@@ -50,6 +50,10 @@ public class FinishTests
         Assert.False(Object.FindObjectOfType<SaveDesign>().isSaved);
         DropSwatch(run, 190, 250);
         Assert.Equal(Color.white, Surface("westWall").color);
+        // Dropped where nothing is, the swatch comes back and the options can be used again.
+        DropSwatch(run, 120, 650);
+        Run.Near(new Vector3(190, 360, 0), Swatch().transform.position);
+        Assert.True(Run.Get<Button>("UICanvas/EditWallOptions/Ok").interactable);
 
         run.Type("tap UICanvas/EditWallOptions/Ok", "tap UICanvas/Menu/SaveDesign");
         using FileStream file = File.OpenRead(Path.Combine(run.data, "room", "room.save"));
