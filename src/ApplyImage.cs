@@ -32,24 +32,24 @@ public class ApplyImage : MonoBehaviour
 		}
 		// Images live in a folder per design id, so GetID must be called before this or the path
 		// uses whatever id was set last.
-		string text = Application.persistentDataPath + "/" + id + "/";
-		Texture2D texture2D = Object.FindObjectOfType<LoadTexture>().ReadTexture(text + "cameraImage.jpg");
-		if (texture2D != null)
+		string designPath = Application.persistentDataPath + "/" + id + "/";
+		Texture2D texture = FindObjectOfType<LoadTexture>().ReadTexture(designPath + "cameraImage.jpg");
+		if (texture != null)
 		{
 			mat.color = Color.white;
-			mat.mainTexture = texture2D;
-			Object.FindObjectOfType<SaveDesign>().GetWallMaterial(WallName, "Texture", WallName);
-			Object.FindObjectOfType<SaveDesign>().isSaved = false;
+			mat.mainTexture = texture;
+			FindObjectOfType<SaveDesign>().GetWallMaterial(WallName, "Texture", WallName);
+			FindObjectOfType<SaveDesign>().isSaved = false;
 			// The captured image is copied under the surface name so it can be reloaded with the
 			// design.
-			Object.FindObjectOfType<LoadTexture>().WriteTexture(texture2D, text + WallName + ".jpg");
+			FindObjectOfType<LoadTexture>().WriteTexture(texture, designPath + WallName + ".jpg");
 		}
 	}
 
 	public void LoadCameraImage()
 	{
 		string path = Application.persistentDataPath + "/" + id + "/cameraImage.jpg";
-		Sprite sprite = Object.FindObjectOfType<LoadTexture>().LoadNewSprite(path);
+		Sprite sprite = FindObjectOfType<LoadTexture>().LoadNewSprite(path);
 		if (sprite != null)
 		{
 			// A light grey tint shows a photo exists; the darker grey below marks an empty box.
@@ -67,8 +67,8 @@ public class ApplyImage : MonoBehaviour
 	public void OpenCamera()
 	{
 		// Only works on Android, where the current activity must define imageCapture.
-		AndroidJavaClass androidJavaClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject androidJavaObject = androidJavaClass.GetStatic<AndroidJavaObject>("currentActivity");
-		androidJavaObject.Call("imageCapture");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+		currentActivity.Call("imageCapture");
 	}
 }

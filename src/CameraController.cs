@@ -50,8 +50,8 @@ public class CameraController : MonoBehaviour
 	{
 		// Camera gestures are suppressed while an object is being resized or rotated, so the two
 		// never fight over the same touch.
-		isResize = Object.FindObjectOfType<ObjectResize>().isResize;
-		isRotate = Object.FindObjectOfType<ObjectRotate>().isRotate;
+		isResize = FindObjectOfType<ObjectResize>().isResize;
+		isRotate = FindObjectOfType<ObjectRotate>().isRotate;
 		if (objectList.activeSelf)
 		{
 			normalView.GetComponent<Button>().interactable = false;
@@ -61,10 +61,10 @@ public class CameraController : MonoBehaviour
 			TouchPosition = Input.GetTouch(0).deltaPosition;
 			// The degree-to-radian factor here just scales the drag, e.g. 10 pixels times 10 times
 			// 0.01745 turns about 1.75 degrees.
-			rotX = TouchPosition.x * rotSpeed * ((float)Mathf.PI / 180f);
-			rotY = TouchPosition.y * rotSpeed * ((float)Mathf.PI / 180f);
+			rotX = TouchPosition.x * rotSpeed * Mathf.Deg2Rad;
+			rotY = TouchPosition.y * rotSpeed * Mathf.Deg2Rad;
 			// Roll is forced to zero so the view never tilts sideways.
-			base.transform.rotation = Quaternion.Euler(base.transform.eulerAngles.x - rotY, base.transform.eulerAngles.y + rotX, 0f);
+			transform.rotation = Quaternion.Euler(transform.eulerAngles.x - rotY, transform.eulerAngles.y + rotX, 0f);
 		}
 		else if (Input.touchCount == 2 && !isResize && !isRotate && IsPointerOverUIObject())
 		{
@@ -72,22 +72,22 @@ public class CameraController : MonoBehaviour
 			Touch touch2 = Input.GetTouch(1);
 			// Subtracting the frame delta gives last frame's positions, so the change in finger
 			// distance drives the zoom.
-			Vector2 vector = touch.position - touch.deltaPosition;
-			Vector2 vector2 = touch2.position - touch2.deltaPosition;
-			float magnitude = (vector - vector2).magnitude;
-			float magnitude2 = (touch.position - touch2.position).magnitude;
+			Vector2 touchPrevPosition = touch.position - touch.deltaPosition;
+			Vector2 touch2PrevPosition = touch2.position - touch2.deltaPosition;
+			float prevTouchDistance = (touchPrevPosition - touch2PrevPosition).magnitude;
+			float touchDistance = (touch.position - touch2.position).magnitude;
 			// Positive when fingers pinch together, which widens the view; spreading them zooms
 			// in.
-			float num = magnitude - magnitude2;
+			float distanceChange = prevTouchDistance - touchDistance;
 			if (Camera.main.orthographic)
 			{
-				Camera.main.orthographicSize += num * zoomSpeed / 2f;
+				Camera.main.orthographicSize += distanceChange * zoomSpeed / 2f;
 				// Orthographic size must stay positive; 0.1 is the floor.
 				Camera.main.orthographicSize = Mathf.Max(Camera.main.orthographicSize, 0.1f);
 			}
 			else
 			{
-				Camera.main.fieldOfView += num * zoomSpeed;
+				Camera.main.fieldOfView += distanceChange * zoomSpeed;
 				// Field of view is kept between 20 and 70 degrees.
 				Camera.main.fieldOfView = Mathf.Clamp(Camera.main.fieldOfView, 20f, 70f);
 			}
@@ -98,7 +98,7 @@ public class CameraController : MonoBehaviour
 	{
 		isCameraRotation = true;
 		Camera.main.orthographic = false;
-		Object.FindObjectOfType<UICanvasController>().CameraReset();
+		FindObjectOfType<UICanvasController>().CameraReset();
 		normalView.GetComponent<Button>().interactable = false;
 		topView.GetComponent<Button>().interactable = true;
 		sideView.GetComponent<Button>().interactable = true;
@@ -110,8 +110,8 @@ public class CameraController : MonoBehaviour
 		Camera.main.orthographic = true;
 		// Looks straight down, keeping the current heading so the top view stays aligned with the
 		// prior orientation.
-		base.transform.rotation = Quaternion.Euler(90f, base.transform.eulerAngles.y, 0f);
-		Object.FindObjectOfType<UICanvasController>().CameraReset();
+		transform.rotation = Quaternion.Euler(90f, transform.eulerAngles.y, 0f);
+		FindObjectOfType<UICanvasController>().CameraReset();
 		normalView.GetComponent<Button>().interactable = true;
 		topView.GetComponent<Button>().interactable = false;
 		sideView.GetComponent<Button>().interactable = true;
@@ -121,8 +121,8 @@ public class CameraController : MonoBehaviour
 	{
 		isCameraRotation = false;
 		Camera.main.orthographic = true;
-		base.transform.rotation = Quaternion.Euler(0f, base.transform.eulerAngles.y, 0f);
-		Object.FindObjectOfType<UICanvasController>().CameraReset();
+		transform.rotation = Quaternion.Euler(0f, transform.eulerAngles.y, 0f);
+		FindObjectOfType<UICanvasController>().CameraReset();
 		normalView.GetComponent<Button>().interactable = true;
 		topView.GetComponent<Button>().interactable = true;
 		sideView.GetComponent<Button>().interactable = false;
