@@ -68,11 +68,11 @@ public class AddFloorDesign : MonoBehaviour
         {
             if (hit.collider.name == wallName)
             {
-                GameObject.Find(wallName).GetComponent<OutLine>().enabled = true;
+                GameObject.Find(wallName).GetComponent<Outline>().enabled = true;
             }
             else
             {
-                GameObject.Find(wallName).GetComponent<OutLine>().enabled = false;
+                GameObject.Find(wallName).GetComponent<Outline>().enabled = false;
             }
         }
     }
@@ -96,7 +96,7 @@ public class AddFloorDesign : MonoBehaviour
         }
 
         // Clears the highlight whether or not the drop landed on the floor.
-        GameObject.Find(wallName).GetComponent<OutLine>().enabled = false;
+        GameObject.Find(wallName).GetComponent<Outline>().enabled = false;
         texture.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(50, 0, 0);
         // Rotation is restored only for a perspective camera.
         if (!Camera.main.orthographic)

@@ -117,9 +117,9 @@ public class CreateDesign : MonoBehaviour
         wallMat.shader = Shader.Find(wallShaderType);
         wallMat.color = Color.white;
         // Outlines start disabled and are turned on only for selection highlighting.
-        northWall.AddComponent<OutLine>();
-        northWall.GetComponent<OutLine>().enabled = false;
-        northWall.GetComponent<OutLine>().color = 1;
+        northWall.AddComponent<Outline>();
+        northWall.GetComponent<Outline>().enabled = false;
+        northWall.GetComponent<Outline>().color = 1;
 
 
         ///////////////////////EastWall////////////////////////////
@@ -148,9 +148,9 @@ public class CreateDesign : MonoBehaviour
         wallMat = eastWall.GetComponent<MeshRenderer>().material;
         wallMat.shader = Shader.Find(wallShaderType);
         wallMat.color = Color.white;
-        eastWall.AddComponent<OutLine>();
-        eastWall.GetComponent<OutLine>().enabled = false;
-        eastWall.GetComponent<OutLine>().color = 1;
+        eastWall.AddComponent<Outline>();
+        eastWall.GetComponent<Outline>().enabled = false;
+        eastWall.GetComponent<Outline>().color = 1;
 
 
         ///////////////////////SouthWall////////////////////////////
@@ -177,9 +177,9 @@ public class CreateDesign : MonoBehaviour
         wallMat = southWall.GetComponent<MeshRenderer>().material;
         wallMat.shader = Shader.Find(wallShaderType);
         wallMat.color = Color.white;
-        southWall.AddComponent<OutLine>();
-        southWall.GetComponent<OutLine>().enabled = false;
-        southWall.GetComponent<OutLine>().color = 1;
+        southWall.AddComponent<Outline>();
+        southWall.GetComponent<Outline>().enabled = false;
+        southWall.GetComponent<Outline>().color = 1;
 
 
         ///////////////////////WestWall////////////////////////////
@@ -207,9 +207,9 @@ public class CreateDesign : MonoBehaviour
         wallMat = westWall.GetComponent<MeshRenderer>().material;
         wallMat.shader = Shader.Find(wallShaderType);
         wallMat.color = Color.white;
-        westWall.AddComponent<OutLine>();
-        westWall.GetComponent<OutLine>().enabled = false;
-        westWall.GetComponent<OutLine>().color = 1;
+        westWall.AddComponent<Outline>();
+        westWall.GetComponent<Outline>().enabled = false;
+        westWall.GetComponent<Outline>().color = 1;
 
         ///////////////////////Floor////////////////////////////
         Floor.transform.parent = room.transform;
@@ -224,9 +224,9 @@ public class CreateDesign : MonoBehaviour
         wallMat.shader = Shader.Find(wallShaderType);
         // Floor starts grey while walls and ceiling start white.
         wallMat.color = new Color(0.5f, 0.5f, 0.5f, 1);
-        Floor.AddComponent<OutLine>();
-        Floor.GetComponent<OutLine>().enabled = false;
-        Floor.GetComponent<OutLine>().color = 1;
+        Floor.AddComponent<Outline>();
+        Floor.GetComponent<Outline>().enabled = false;
+        Floor.GetComponent<Outline>().color = 1;
 
         ///////////////////////Ceiling////////////////////////////
         Ceiling.transform.parent = room.transform;
@@ -238,9 +238,9 @@ public class CreateDesign : MonoBehaviour
         wallMat = Ceiling.GetComponent<MeshRenderer>().material;
         wallMat.shader = Shader.Find(wallShaderType);
         wallMat.color = Color.white;
-        Ceiling.AddComponent<OutLine>();
-        Ceiling.GetComponent<OutLine>().enabled = false;
-        Ceiling.GetComponent<OutLine>().color = 1;
+        Ceiling.AddComponent<Outline>();
+        Ceiling.GetComponent<Outline>().enabled = false;
+        Ceiling.GetComponent<Outline>().color = 1;
 
         //GroundPosition
         GameObject.Find("Ground").transform.position = new Vector3(GameObject.Find("Ground").transform.position.x, -ceilingOffset - 2, GameObject.Find("Ground").transform.position.z);

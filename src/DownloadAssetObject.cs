@@ -506,12 +506,12 @@ public class DownloadAssetObject : MonoBehaviour
             {
                 // Models with children are outlined per child. A model with no children is
                 // outlined on the root itself.
-                childCube.gameObject.AddComponent<OutLine>();
+                childCube.gameObject.AddComponent<Outline>();
             }
         }
         else
         {
-            furniture.AddComponent<OutLine>();
+            furniture.AddComponent<Outline>();
         }
     }
 

@@ -81,13 +81,13 @@ public class EditWall : MonoBehaviour
         Transform children = gameObject.transform;
         for (int i = 1; i < children.childCount; i++)
         {
-            children.GetChild(i).GetComponent<cakeslice.OutLine>().enabled = false;
+            children.GetChild(i).GetComponent<cakeslice.Outline>().enabled = false;
         }
 
         // 해당 벽면 활성화
         if (wallName != null)
         {
-            GameObject.Find(wallName).GetComponent<cakeslice.OutLine>().enabled = true;
+            GameObject.Find(wallName).GetComponent<cakeslice.Outline>().enabled = true;
         }
     }
 

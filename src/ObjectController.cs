@@ -338,12 +338,12 @@ public class ObjectController : MonoBehaviour
         {
             foreach (Transform child in children)
             {
-                child.gameObject.GetComponent<cakeslice.OutLine>().enabled = val;
+                child.gameObject.GetComponent<cakeslice.Outline>().enabled = val;
             }
         }
         else
         {
-            gameObject.GetComponent<cakeslice.OutLine>().enabled = val;
+            gameObject.GetComponent<cakeslice.Outline>().enabled = val;
         }
         
     }

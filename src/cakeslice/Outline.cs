@@ -9,7 +9,7 @@ namespace cakeslice
 	/// </summary>
 	[ExecuteInEditMode]
 	[RequireComponent(typeof(Renderer))]
-	public class OutLine : MonoBehaviour
+	public class Outline : MonoBehaviour
 	{
 		public int color = 0;
 		
