@@ -50,7 +50,7 @@ public class AddFloorDesign : MonoBehaviour
         objectTexture = FindObjectOfType<LoadTexture>().ReadTexture(path);
         if (objectTexture != null)
         {
-            objectSprite = Sprite.Create(objectTexture, new Rect(0.0f, 0.0f, objectTexture.width, objectTexture.height), new Vector2(0.0f, 0.0f), pixelsPerUnit);
+            objectSprite = Sprite.Create(objectTexture, new Rect(0.0f, 0.0f, objectTexture.width, objectTexture.height), Vector2.zero, pixelsPerUnit);
         }
         texture.GetComponent<Image>().sprite = objectSprite;
         texture.transform.position = Input.GetTouch(0).position;

@@ -76,8 +76,8 @@ public class CreateDesign : MonoBehaviour
         // later.
         brush = GameObject.CreatePrimitive(PrimitiveType.Cube);
         Destroy(brush.GetComponent<BoxCollider>());
-        brush.transform.position = new Vector3(0f, 0f, 0f);
-        brush.transform.localScale = new Vector3(0f, 0f, 0f);
+        brush.transform.position = Vector3.zero;
+        brush.transform.localScale = Vector3.zero;
         brush.name = "Brush";
         brush.transform.parent = tragetWalls.transform;
         // Each wall's tragetWallMat assignment overwrites this field, so it always holds the last
@@ -94,12 +94,12 @@ public class CreateDesign : MonoBehaviour
         northWall.transform.position = new Vector3(0f, 0f, wallOffset);
         // Rotation faces each wall inward; south needs none.
         northWall.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-        northWall.transform.localScale = new Vector3(1f, 1f, 1f);
+        northWall.transform.localScale = Vector3.one;
         northWall.name = "northWall";
         northWall.tag = "Wall";
         //TragetWall
         tragetNorthWall.transform.parent = tragetWalls.transform;
-        tragetNorthWall.transform.position = new Vector3(0f, 0f, 0f);
+        tragetNorthWall.transform.position = Vector3.zero;
         // The north and south walls span the east-west distance, which comes from roomDimension.y.
         tragetNorthWall.transform.localScale = new Vector3(groundceilingLength, wallDepth, tragetPlaneDepth);
         tragetNorthWall.name = "tragetNorthWall";
@@ -127,12 +127,12 @@ public class CreateDesign : MonoBehaviour
         eastWall.transform.parent = room.transform;
         eastWall.transform.position = new Vector3(groundOffset, 0f, 0f);
         eastWall.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
-        eastWall.transform.localScale = new Vector3(1f, 1f, 1f);
+        eastWall.transform.localScale = Vector3.one;
         eastWall.name = "eastWall";
         eastWall.tag = "Wall";
         //TragetWall
         tragetEastWall.transform.parent = tragetWalls.transform;
-        tragetEastWall.transform.position = new Vector3(0f, 0f, 0f);
+        tragetEastWall.transform.position = Vector3.zero;
         // East and west walls span the north-south distance from roomDimension.x.
         tragetEastWall.transform.localScale = new Vector3(wallLength, wallDepth, tragetPlaneDepth);
         tragetEastWall.name = "tragetEastWall";
@@ -157,12 +157,12 @@ public class CreateDesign : MonoBehaviour
         //Wall
         southWall.transform.parent = room.transform;
         southWall.transform.position = new Vector3(0f, 0f, -wallOffset);
-        southWall.transform.localScale = new Vector3(1f, 1f, 1f);
+        southWall.transform.localScale = Vector3.one;
         southWall.name = "southWall";
         southWall.tag = "Wall";
         //TragetWall
         tragetSouthWall.transform.parent = tragetWalls.transform;
-        tragetSouthWall.transform.position = new Vector3(0f, 0f, 0f);
+        tragetSouthWall.transform.position = Vector3.zero;
         tragetSouthWall.transform.localScale = new Vector3(groundceilingLength, wallDepth, tragetPlaneDepth);
         tragetSouthWall.name = "tragetSouthWall";
         tragetSouthWall.tag = "TragetWall";
@@ -187,12 +187,12 @@ public class CreateDesign : MonoBehaviour
         westWall.transform.parent = room.transform;
         westWall.transform.position = new Vector3(-groundOffset, 0f, 0f);
         westWall.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        westWall.transform.localScale = new Vector3(1f, 1f, 1f);
+        westWall.transform.localScale = Vector3.one;
         westWall.name = "westWall";
         westWall.tag = "Wall";
         //TragetWall
         tragetWestWall.transform.parent = tragetWalls.transform;
-        tragetWestWall.transform.position = new Vector3(0f, 0f, 0f);
+        tragetWestWall.transform.position = Vector3.zero;
         tragetWestWall.transform.localScale = new Vector3(wallLength, wallDepth, tragetPlaneDepth);
         tragetWestWall.name = "tragetWestWall";
         tragetWestWall.tag = "TragetWall";

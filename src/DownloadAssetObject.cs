@@ -66,7 +66,7 @@ public class DownloadAssetObject : MonoBehaviour
         // Only the topmost raycast hit is checked: the method returns false when that hit is on
         // layer 5 (the UI layer) and true otherwise, also when nothing is hit, so its result is
         // inverted from its name.
-        return results.Count > 0 && Equals(results[0].gameObject.layer, 5) ? false : true;
+        return !(results.Count > 0 && results[0].gameObject.layer == 5);
     }
 
     public void DisableDragScript(GameObject obj)
@@ -94,8 +94,8 @@ public class DownloadAssetObject : MonoBehaviour
         if (bundle != null)
         {
             GameObject asset = bundle.LoadAsset<GameObject>(objectType);
-            newFurniture = Instantiate(asset) as GameObject;
-            newFurniture.transform.localScale = new Vector3(1, 1, 1);
+            newFurniture = Instantiate(asset);
+            newFurniture.transform.localScale = Vector3.one;
             newFurniture.AddComponent<BoxCollider>();
             newFurniture.AddComponent<MeshCollider>();
 
@@ -361,7 +361,7 @@ public class DownloadAssetObject : MonoBehaviour
             objectList.Add(roomObject.objectName, objectProperty);
 
             GameObject asset = bundle.LoadAsset<GameObject>(roomObject.objectType);
-            GameObject newFurnish = Instantiate(asset) as GameObject;
+            GameObject newFurnish = Instantiate(asset);
             saveDesign.GetObjectList(objectList);
             newFurnish.name = roomObject.objectName;
             newFurnish.transform.parent = room.transform;
@@ -394,7 +394,7 @@ public class DownloadAssetObject : MonoBehaviour
     }
     public void ResetObject(GameObject resetObject,ObjectProperties objectProperty)
     {
-        resetObject.transform.localScale = new Vector3(1, 1, 1);
+        resetObject.transform.localScale = Vector3.one;
         if (objectProperty.autoFitWithWall)
         {
             // Reset uses the same 3 as when an item is first placed. A collider 1.5 wide therefore
@@ -417,7 +417,7 @@ public class DownloadAssetObject : MonoBehaviour
     {
         // The Instantiate copy already carries the original's ObjectController and outline
         // components. It is offset by 3 units on x and z, then deselected.
-        GameObject newFurnish = Instantiate(duplicateObject) as GameObject;
+        GameObject newFurnish = Instantiate(duplicateObject);
 
         objectName = GenerateKey();
         // objectProperty is the same object for the original and the copy, so both entries share

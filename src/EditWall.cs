@@ -256,7 +256,7 @@ public class EditWall : MonoBehaviour
         HighlighterEnable(null);
 
         CopyColor = false;
-        Copy.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 0, 0);
+        Copy.GetComponent<RectTransform>().anchoredPosition3D = Vector3.zero;
 
         // 버튼 활성화
         colorPanelIcon.GetComponent<Button>().interactable = true;

@@ -29,7 +29,7 @@ public class LoadTexture : MonoBehaviour
         Texture2D SpriteTexture = ReadTexture(filePath);
         if (SpriteTexture != null)
         {
-            NewSprite = Sprite.Create(SpriteTexture, new Rect(0, 0, SpriteTexture.width, SpriteTexture.height), new Vector2(0, 0), PixelsPerUnit);
+            NewSprite = Sprite.Create(SpriteTexture, new Rect(0, 0, SpriteTexture.width, SpriteTexture.height), Vector2.zero, PixelsPerUnit);
          }
         else
         {

@@ -392,7 +392,7 @@ public class UICanvasController : MonoBehaviour
             if (Camera.main.transform.rotation.x == 0.0f)
             {
                 Vector3 vertical_Dimension = GameObject.Find("tragetNorthWall").transform.localScale;
-                Camera.main.transform.rotation = Quaternion.Euler(0, 0, 0);
+                Camera.main.transform.rotation = Quaternion.identity;
                 Camera.main.transform.position = new Vector3(0, 0, -NS_Position);
                 // Orthographic size is half the visible height, so this frames the wall height
                 // plus a 10 unit margin.
@@ -418,7 +418,7 @@ public class UICanvasController : MonoBehaviour
         else
         {
             Camera.main.transform.position = new Vector3(0, 0, -NS_Position);
-            Camera.main.transform.rotation = Quaternion.Euler(0, 0, 0);
+            Camera.main.transform.rotation = Quaternion.identity;
             // Clamping a constant always gives 55.
             Camera.main.fieldOfView = Mathf.Clamp(55f, 20f, 70f);
         }
