@@ -24,8 +24,8 @@ public class AddFloorDesign : MonoBehaviour
     /// </summary>
     public void DisableDragScript(GameObject obj)
     {
-        Transform wallTransform = GameObject.Find("GridFloorDesigns").transform;
-        foreach (Transform child in wallTransform)
+        Transform gridFloorDesigns = GameObject.Find("GridFloorDesigns").transform;
+        foreach (Transform child in gridFloorDesigns)
         {
             child.gameObject.GetComponent<FloorDesignDrag>().enabled = false;
         }
@@ -34,8 +34,8 @@ public class AddFloorDesign : MonoBehaviour
 
     public void EnableDragScript()
     {
-        Transform WallsTransform = GameObject.Find("GridFloorDesigns").transform;
-        foreach (Transform child in WallsTransform)
+        Transform gridFloorDesigns = GameObject.Find("GridFloorDesigns").transform;
+        foreach (Transform child in gridFloorDesigns)
         {
             child.gameObject.GetComponent<FloorDesignDrag>().enabled = true;
         }

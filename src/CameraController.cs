@@ -23,7 +23,7 @@ public class CameraController : MonoBehaviour
 
 	private float rotY;
 
-	private Vector2 TouchPosition;
+	private Vector2 touchDelta;
 
 	private bool isResize;
 
@@ -58,11 +58,11 @@ public class CameraController : MonoBehaviour
 		}
 		if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Moved && isCameraRotation && !isResize && !isRotate && IsPointerOverUIObject())
 		{
-			TouchPosition = Input.GetTouch(0).deltaPosition;
+			touchDelta = Input.GetTouch(0).deltaPosition;
 			// The degree-to-radian factor here just scales the drag, e.g. 10 pixels times 10 times
 			// 0.01745 turns about 1.75 degrees.
-			rotX = TouchPosition.x * rotSpeed * Mathf.Deg2Rad;
-			rotY = TouchPosition.y * rotSpeed * Mathf.Deg2Rad;
+			rotX = touchDelta.x * rotSpeed * Mathf.Deg2Rad;
+			rotY = touchDelta.y * rotSpeed * Mathf.Deg2Rad;
 			// Roll is forced to zero so the view never tilts sideways.
 			transform.rotation = Quaternion.Euler(transform.eulerAngles.x - rotY, transform.eulerAngles.y + rotX, 0f);
 		}

@@ -71,8 +71,8 @@ public class DownloadAssetObject : MonoBehaviour
 
     public void DisableDragScript(GameObject obj)
     {
-        Transform roomObjects = GameObject.Find("GridObjects").transform;
-        foreach (Transform childObject in roomObjects)
+        Transform gridObjects = GameObject.Find("GridObjects").transform;
+        foreach (Transform childObject in gridObjects)
         {
             childObject.gameObject.GetComponent<ObjectsDrag>().enabled = false;
         }
@@ -80,8 +80,8 @@ public class DownloadAssetObject : MonoBehaviour
     }
     public void EnableDragScript()
     {
-        Transform roomObjects = GameObject.Find("GridObjects").transform;
-        foreach (Transform childObject in roomObjects)
+        Transform gridObjects = GameObject.Find("GridObjects").transform;
+        foreach (Transform childObject in gridObjects)
         {
             childObject.gameObject.GetComponent<ObjectsDrag>().enabled = true;
         }

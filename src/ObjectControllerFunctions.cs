@@ -11,10 +11,10 @@ public class ObjectControllerFunctions : MonoBehaviour
     /// Drag gain: each pixel of touch delta moves 15 * Deg2Rad ≈ 0.262 units. A 10-pixel swipe
     /// moves about 2.62 units.
     /// </summary>
-    private float rotSpeed = 15f;
-    private float rotX;
-    private float rotY;
-    private Vector2 TouchPosition;
+    private float dragSpeed = 15f;
+    private float moveX;
+    private float moveY;
+    private Vector2 touchDelta;
     private float yRotation;
 
     /// <summary>
@@ -24,14 +24,14 @@ public class ObjectControllerFunctions : MonoBehaviour
     public void ObjectMoving(GameObject roomObject, ObjectProperties objectProperty)
     {
         yRotation = Camera.main.transform.eulerAngles.y;
-        TouchPosition = Input.GetTouch(0).deltaPosition;
+        touchDelta = Input.GetTouch(0).deltaPosition;
 
         // Stops the camera controller from also responding to this drag. Nothing in this method
         // turns it back on.
         FindObjectOfType<CameraController>().enabled = false;
 
-        rotX = TouchPosition.x * rotSpeed * Mathf.Deg2Rad;
-        rotY = TouchPosition.y * rotSpeed * Mathf.Deg2Rad;
+        moveX = touchDelta.x * dragSpeed * Mathf.Deg2Rad;
+        moveY = touchDelta.y * dragSpeed * Mathf.Deg2Rad;
 
         if (Camera.main.orthographic)
         {
@@ -44,11 +44,11 @@ public class ObjectControllerFunctions : MonoBehaviour
                 // Others slide along x only.
                 if (objectProperty.canChangeElevation == true)
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotX, roomObject.transform.position.y + rotY, roomObject.transform.position.z);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveX, roomObject.transform.position.y + moveY, roomObject.transform.position.z);
                 } 
                 else
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotX, roomObject.transform.position.y, roomObject.transform.position.z);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveX, roomObject.transform.position.y, roomObject.transform.position.z);
                 }
             }
             else
@@ -58,19 +58,19 @@ public class ObjectControllerFunctions : MonoBehaviour
                 // 90° per quadrant, and keep y fixed.
                 if (yRotation > 315f || yRotation < 45f)
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotX, roomObject.transform.position.y, roomObject.transform.position.z + rotY);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveX, roomObject.transform.position.y, roomObject.transform.position.z + moveY);
                 }
                 else if (yRotation > 45f && yRotation < 135f)
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotY, roomObject.transform.position.y, roomObject.transform.position.z - rotX);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveY, roomObject.transform.position.y, roomObject.transform.position.z - moveX);
                 }
                 else if (yRotation > 135f && yRotation < 225f)
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x - rotX, roomObject.transform.position.y, roomObject.transform.position.z - rotY);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x - moveX, roomObject.transform.position.y, roomObject.transform.position.z - moveY);
                 }
                 else if (yRotation > 225f && yRotation < 315f)
                 {
-                    roomObject.transform.position = new Vector3(roomObject.transform.position.x - rotY, roomObject.transform.position.y, roomObject.transform.position.z + rotX);
+                    roomObject.transform.position = new Vector3(roomObject.transform.position.x - moveY, roomObject.transform.position.y, roomObject.transform.position.z + moveX);
                 }
             }
         }
@@ -80,19 +80,19 @@ public class ObjectControllerFunctions : MonoBehaviour
             // height.
             if (yRotation > 315f || yRotation < 45f)
             {
-                roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotX, roomObject.transform.position.y, roomObject.transform.position.z + rotY);
+                roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveX, roomObject.transform.position.y, roomObject.transform.position.z + moveY);
             }
             else if (yRotation > 45f && yRotation < 135f)
             {
-                roomObject.transform.position = new Vector3(roomObject.transform.position.x + rotY, roomObject.transform.position.y, roomObject.transform.position.z - rotX);
+                roomObject.transform.position = new Vector3(roomObject.transform.position.x + moveY, roomObject.transform.position.y, roomObject.transform.position.z - moveX);
             }
             else if (yRotation > 135f && yRotation < 225f)
             {
-                roomObject.transform.position = new Vector3(roomObject.transform.position.x - rotX, roomObject.transform.position.y, roomObject.transform.position.z - rotY);
+                roomObject.transform.position = new Vector3(roomObject.transform.position.x - moveX, roomObject.transform.position.y, roomObject.transform.position.z - moveY);
             }
             else if (yRotation > 225f && yRotation < 315f)
             {
-                roomObject.transform.position = new Vector3(roomObject.transform.position.x - rotY, roomObject.transform.position.y, roomObject.transform.position.z + rotX);
+                roomObject.transform.position = new Vector3(roomObject.transform.position.x - moveY, roomObject.transform.position.y, roomObject.transform.position.z + moveX);
             }
         }
 

@@ -32,7 +32,7 @@ public class ObjectResize : MonoBehaviour
     private float resizeValueY;
     private float resizeValueZ;
 
-    private Vector2 TouchPosition;
+    private Vector2 touchDelta;
     private Bounds objBounds;
     private Vector3 arrowCenter;
     private Vector3 axis;
@@ -135,14 +135,14 @@ public class ObjectResize : MonoBehaviour
 
                 if (touch.phase == TouchPhase.Moved && isResize == true)
                 {
-                    TouchPosition = touch.deltaPosition;
+                    touchDelta = touch.deltaPosition;
 
                     // X and Y respond to both swipe directions combined; Z responds to vertical
                     // swipes only. A delta of (3,4) gives X and Y ≈ 7 * 0.349 = 2.44, and Z ≈ 4 *
                     // 0.349 = 1.40.
-                    resizeValueX = (TouchPosition.x + TouchPosition.y) * resizeSpeed * Mathf.Deg2Rad;
-                    resizeValueY = (TouchPosition.x + TouchPosition.y) * resizeSpeed * Mathf.Deg2Rad;
-                    resizeValueZ = (TouchPosition.y) * resizeSpeed * Mathf.Deg2Rad;
+                    resizeValueX = (touchDelta.x + touchDelta.y) * resizeSpeed * Mathf.Deg2Rad;
+                    resizeValueY = (touchDelta.x + touchDelta.y) * resizeSpeed * Mathf.Deg2Rad;
+                    resizeValueZ = (touchDelta.y) * resizeSpeed * Mathf.Deg2Rad;
 
                     objectRotation = roomObject.transform.eulerAngles.y;
                     cameraRotation = Camera.main.transform.eulerAngles.y;

@@ -22,7 +22,7 @@ public class ObjectRotate : MonoBehaviour {
 	private BoxCollider boxC;
 	private float length, width, height;
 	private float rotateAngle;
-	private Vector2 touchPosition;
+	private Vector2 touchDelta;
 	private float rotSpeed = 10.0f;
 
 	/// <summary>
@@ -93,10 +93,10 @@ public class ObjectRotate : MonoBehaviour {
 					} 
 				} 
 				if (touch.phase == TouchPhase.Moved && isRotate == true) {
-					touchPosition = touch.deltaPosition;
+					touchDelta = touch.deltaPosition;
 					// Abs makes the direction depend only on which arrow was grabbed. Example:
 					// delta (3, 4) gives |7| * 10 * 0.01745, about 1.22 degrees per frame.
-					rotateAngle = Mathf.Abs (touchPosition.x + touchPosition.y) * rotSpeed * Mathf.Deg2Rad;
+					rotateAngle = Mathf.Abs (touchDelta.x + touchDelta.y) * rotSpeed * Mathf.Deg2Rad;
 					switch (arrowName) {
 					case "RotateCW":
 						roomObject.transform.RotateAround (objectCenter, axis, rotateAngle);
