@@ -163,12 +163,9 @@ public class ObjectController : MonoBehaviour
         {
             boxC = gameObject.GetComponent<BoxCollider>();
 
-            float thisScaleY = transform.localScale.y;
-            float height = thisScaleY * boxC.size.y * 0.1f;
-            float thisScaleX = transform.localScale.x;
-            float width = thisScaleX * boxC.size.x * 0.1f;
-            float thisScaleZ = transform.localScale.z;
-            float depth = thisScaleZ * boxC.size.z * 0.1f;
+            float height = transform.localScale.y * boxC.size.y * 0.1f;
+            float width = transform.localScale.x * boxC.size.x * 0.1f;
+            float depth = transform.localScale.z * boxC.size.z * 0.1f;
 
             dimensionText.text = height.ToString("F2") + "\'" + " x " + width.ToString("F2") + "\'" + " x " + depth.ToString("F2") + "\'";
         }
