@@ -25,7 +25,7 @@ public class LoadTexture : MonoBehaviour
     public Sprite LoadNewSprite(string filePath)
     {
         float PixelsPerUnit = 100.0f;
-        Sprite NewSprite = new Sprite();
+        Sprite NewSprite;
         Texture2D SpriteTexture = ReadTexture(filePath);
         if (SpriteTexture != null)
         {

@@ -177,8 +177,7 @@ public class SaveDesign : MonoBehaviour {
 
 			Camera.main.transform.position = new Vector3 (0.0f, 0.0f, -roomDimension.x);
 			Camera.main.transform.eulerAngles = Vector3.zero;
-			// Clamp on a constant: 55 lies inside 20..70, so fov is always 55.
-			Camera.main.fieldOfView = Mathf.Clamp (55.0f, 20.0f, 70.0f);
+			Camera.main.fieldOfView = 55.0f;
 			showMessage.text = "Design is saved with screen capture";
 			StartCoroutine (Capture (1.0f));
 		}

@@ -419,8 +419,7 @@ public class UICanvasController : MonoBehaviour
         {
             Camera.main.transform.position = new Vector3(0, 0, -NS_Position);
             Camera.main.transform.rotation = Quaternion.identity;
-            // Clamping a constant always gives 55.
-            Camera.main.fieldOfView = Mathf.Clamp(55f, 20f, 70f);
+            Camera.main.fieldOfView = 55f;
         }
     }
 
