@@ -25,7 +25,7 @@ public class ObjectsAutoFit : MonoBehaviour {
 	public void FitToWall () {
 		bool check = false;
 		// Assumes a "Brush_"-prefixed object exists for every room object.
-		GameObject obj = GameObject.Find ("Brush_" + roomObject.name);
+		GameObject brush = GameObject.Find ("Brush_" + roomObject.name);
 		foreach (var w in walls) {
 			wallCollider = w.GetComponent <Collider>();
 			if (wallCollider.bounds.Intersects (objectCollider.bounds)) {
@@ -39,36 +39,36 @@ public class ObjectsAutoFit : MonoBehaviour {
 					// for north and west.
 					roomObject.transform.position = new Vector3 (roomObject.transform.position.x, roomObject.transform.position.y, w.transform.position.z);
 					roomObject.transform.rotation = Quaternion.Euler (roomObject.transform.eulerAngles.x, 90.0f, roomObject.transform.eulerAngles.z);
-					obj.transform.position = new Vector3 (-objectCollider.bounds.center.x, objectCollider.bounds.center.y, 0.0f);
+					brush.transform.position = new Vector3 (-objectCollider.bounds.center.x, objectCollider.bounds.center.y, 0.0f);
 					break;
 				case "eastWall":
 					tragetWall = "tragetEastWall";
 					roomObject.transform.position = new Vector3 (w.transform.position.x, roomObject.transform.position.y, roomObject.transform.position.z);
 					roomObject.transform.rotation = Quaternion.Euler (roomObject.transform.eulerAngles.x, 180.0f, roomObject.transform.eulerAngles.z);
-					obj.transform.position = new Vector3 (objectCollider.bounds.center.z, objectCollider.bounds.center.y, 0.0f);
+					brush.transform.position = new Vector3 (objectCollider.bounds.center.z, objectCollider.bounds.center.y, 0.0f);
 					break;
 				case "southWall":
 					tragetWall = "tragetSouthWall";
 					roomObject.transform.position = new Vector3 (roomObject.transform.position.x, roomObject.transform.position.y, w.transform.position.z);
 					roomObject.transform.rotation = Quaternion.Euler (roomObject.transform.eulerAngles.x, -90.0f, roomObject.transform.eulerAngles.z);
-					obj.transform.position = new Vector3 (objectCollider.bounds.center.x, objectCollider.bounds.center.y, 0.0f);
+					brush.transform.position = new Vector3 (objectCollider.bounds.center.x, objectCollider.bounds.center.y, 0.0f);
 					break;
 				case "westWall":
 					tragetWall = "tragetWestWall";
 					roomObject.transform.position = new Vector3 (w.transform.position.x, roomObject.transform.position.y, roomObject.transform.position.z);
 					roomObject.transform.rotation = Quaternion.Euler (roomObject.transform.eulerAngles.x, 0.0f, roomObject.transform.eulerAngles.z);
-					obj.transform.position = new Vector3 (-objectCollider.bounds.center.z, objectCollider.bounds.center.y, 0.0f);
+					brush.transform.position = new Vector3 (-objectCollider.bounds.center.z, objectCollider.bounds.center.y, 0.0f);
 					break;
 				}
 				// Only the first intersecting wall is used; walls after it are never checked.
-				obj.transform.parent = GameObject.Find (tragetWall).transform;
+				brush.transform.parent = GameObject.Find (tragetWall).transform;
 				break;
 			}
 		}
 		// No wall touched: the brush is parked under tragetWalls at (500, 500, 500).
 		if (!check) {
-			obj.transform.parent = tragetWalls.transform;
-			obj.transform.position = new Vector3 (500.0f, 500.0f, 500.0f);
+			brush.transform.parent = tragetWalls.transform;
+			brush.transform.position = new Vector3 (500.0f, 500.0f, 500.0f);
 		}
 	}
 

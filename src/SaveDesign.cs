@@ -56,18 +56,18 @@ public class SaveDesign : MonoBehaviour {
 	/// stays valid.
 	/// </summary>
 	public void GetWallMaterial (string wName, string Type, string Value) {
-		WallDatas WallDatabase = new WallDatas (wName, Type, Value);
+		WallDatas wallData = new WallDatas (wName, Type, Value);
 		check = 1;
 		foreach (var w in wallsList) {
 			if (string.Compare (w.wallName, wName) == 0) {
 				wallsList.Remove (w);
-				wallsList.Add (WallDatabase);
+				wallsList.Add (wallData);
 				break;
 			}
 			check++;
 		}
 		if (check > wallsList.Count)
-			wallsList.Add (WallDatabase);
+			wallsList.Add (wallData);
 	}
 
 	/// <summary>
